@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [Serializable]
 public class Game : MonoBehaviour

@@ -117,7 +117,7 @@ public class PluginsController : MonoBehaviour
 	}
 	
 	// Handle app pause and resume
-	public void onApplicationPause(bool which) {
+	public void OnApplicationPause(bool which) {
 
 		if (which)
 			Manager.EndSession ();
