@@ -149,6 +149,7 @@ public class LevelEnd : MonoBehaviour
         txtBody.text = "Record:   " + Game.Manager.TimeElapsed();
         sprStar.setSpriteImage(starRank + "Star.png");
         txtTip.text = Game.Manager.GetStageTime((int)Game.State, Game.Stage, (int)elapsed);
+        txtHeader.text = "Stage   " + Game.Stage + "   Complete!";
       }
       else if(isTransitioning && Animating) {
         // This is checked only after cbAnimTakingOverState has set isTakingover, so a touch during

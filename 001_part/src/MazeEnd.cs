@@ -158,6 +158,7 @@ public class MazeEnd : MonoBehaviour
 					sprStar.setSpriteImage(rank+"Star.png");
 					
 					txtTip.text = Game.Manager.GetStageTime((int)Game.State, Game.Stage, (int)elapsed);
+					txtHeader.text = "Stage   " + Game.Stage + "   Complete!";
 				}
 			}
 		}
@@ -175,8 +176,8 @@ public class MazeEnd : MonoBehaviour
 		
 		// Texts
 		this.txtRoot = new UIText(textUI, "Bebas", "Bebas.png");
-		// The header text is fixed at creation with the stage number at that moment and is not
-		// rewritten in Update.
+		// The header names the stage at creation; Update rewrites it for the stage just finished,
+		// which differs after a Continue.
 		this.txtHeader = txtRoot.addTextInstance("Stage   " + Game.Stage + "   Complete!",
 												 UIRelative.xPercentFrom(UIxAnchor.Left,0.5f),
 												 UIRelative.yPercentFrom(UIyAnchor.Top,0.1f),

@@ -56,6 +56,7 @@ public class ScenicCamera : MonoBehaviour
 
 	public virtual void  movetotarget ()
 	{
+		complete();
 	}
 
 	public virtual void  complete ()
