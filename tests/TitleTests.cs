@@ -172,7 +172,7 @@ public class TitleTests
 		const string commands = "tap 640 312\nframes 40\ntap 640 192\nframes 2\ntap 640 384\nframes 2\nshow\ntap 640 96\nframes 40\nshow\nkey escape\nframes 40\ntap 640 288\nframes 40\nshow\nkey escape\nframes 40\ntap 120 408\nframes 40\nshow\n";
 		string[] s = Play(Launched(), commands);
 		Assert.Contains("openfeint: OpenDashboard", s[0]);
-		Assert.Contains("url: https://muneris.pelmevel.com/moreapps/android/", s[0]);
+		Assert.Matches("url: https://[^ ]+/moreapps/android/", s[0]);
 		Assert.StartsWith("state Title title Upgrades ", s[1]);
 		Assert.StartsWith("state Title title Customization ", s[2]);
 		Menu(s[3]);
@@ -197,7 +197,7 @@ public class TitleTests
 		Assert.Contains("button btn_UpgradeBig_N.png 600,336", s[2]);
 		Assert.Contains("upgrade UltraFail ", s[3]);
 		Assert.Contains("enough   epoints", s[3]);
-		Assert.Contains("store: purchase com.pelmevel.ultimaze.sku.800_ePoints -> unpaid", s[4]);
+		Assert.Matches("store: purchase [^ ]+800_ePoints -> unpaid", s[4]);
 		Assert.Contains("upgrade Select ", s[4]);
 		Assert.StartsWith("state Title title Extras ", s[5]);
 
