@@ -28,17 +28,13 @@ namespace UnityEngine
 	{
 		public Shader shader;
 		public Color color = Color.white;
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public Material(Shader shader) { this.shader = shader; }
 
 		public void SetColor(string property, Color value)
 		{
-			colors[property] = value;
 			if (property == "_Color") color = value;
 		}
-
-		public Color GetColor(string property) { return colors.TryGetValue(property, out Color c) ? c : color; }
 	}
 
 	public class Renderer : Component
@@ -67,9 +63,8 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1;
 
-		public void AddForce(Vector3 force) { if (!isKinematic) velocity += force / mass * Time.deltaTime; }
+		public void AddForce(Vector3 force) { if (!isKinematic) velocity += force * Time.deltaTime; }
 
 		public void WakeUp() { }
 	}
@@ -140,12 +135,9 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public bool isPlaying { get; private set; }
-
 		/// <summary>Printed as the device would play it, unless the listener's volume is 0.</summary>
 		public void Play()
 		{
-			isPlaying = true;
 			if (clip != null && AudioListener.volume > 0) Engine.Print("sound: " + clip.name + (loop ? " (loop)" : ""));
 		}
 
@@ -153,8 +145,6 @@ namespace UnityEngine
 		{
 			if (c != null && AudioListener.volume > 0) Engine.Print("sound: " + c.name);
 		}
-
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class Animation : Behaviour

@@ -15,22 +15,19 @@ namespace UnityEngine
 		public const float frameTime = 1f / 30f;
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime { get { return deltaTime; } }
 
 		internal static void Advance()
 		{
 			frameCount++;
-			realtimeSinceStartup += frameTime;
 			deltaTime = frameTime * timeScale;
 			time += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			deltaTime = time = realtimeSinceStartup = 0;
+			deltaTime = time = 0;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -58,10 +55,7 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetMouseButton(int button) { return button == 0 && touches.Count > 0; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && touches.Any(t => t.phase == TouchPhase.Began); }
-		public static Vector3 mousePosition { get { return touches.Count > 0 ? (Vector3)touches[0].position : Vector3.zero; } }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 
 		/// <summary>A touch at screen point (x, y), origin bottom-left: begun now, lifted after the next frame.</summary>
 		public static void Touch(float x, float y)
@@ -109,7 +103,6 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
 	}
 
 	public static class Application
@@ -121,8 +114,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadLevelAsync(index); }
-
-		public static void LoadLevel(int index) { Engine.LoadLevel(index); }
 
 		public static void OpenURL(string url) { Engine.Print("url: " + url); }
 
@@ -139,11 +130,8 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			if (type == typeof(Material)) return new Material(Shader.Find("Diffuse")) { name = path.Substring(path.LastIndexOf('/') + 1) };
-			if (type == typeof(Texture)) return new Texture { name = path };
 			return null;
 		}
-
-		public static Object Load(string path) { return Load(path, typeof(Material)); }
 
 		public static void UnloadUnusedAssets() { }
 	}
@@ -209,12 +197,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value)
 		{
 			values[key] = value;
-			Save();
-		}
-
-		public static void DeleteKey(string key)
-		{
-			values.Remove(key);
 			Save();
 		}
 	}
