@@ -142,7 +142,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void OptionsBackSavesTheSettingsAndEscapeLeavesWithoutSaving()
+	public void OptionsBackOrEscapeSavesTheSettings()
 	{
 		string prefs = Launched();
 		// Full tilt, the slider a quarter along (95), sound off, Info, Back.
@@ -155,15 +155,14 @@ public class TitleTests
 		Assert.DoesNotContain("sound:", s[1]);
 		Menu(s[1]);
 
-		// A new launch keeps them; changes left by Escape are not kept.
-		s = Play(prefs, "tap 640 240\nframes 40\nshow\ntap 376 214\nframes 2\ntap 448 291\nframes 2\nkey escape\nframes 40\n");
+		// A new launch keeps them; changes left by Escape are kept too.
+		s = Play(prefs, "tap 640 240\nframes 40\nshow\ntap 376 214\nframes 2\nkey escape\nframes 40\n");
 		Assert.DoesNotContain("sound:", s[0]);
 		Assert.Contains("toggle btn_Radio_On.png 624,152", s[0]);
 		Assert.Contains("slider SliderBG.png 384,291 0.25", s[0]);
 		s = Play(prefs, "tap 640 240\nframes 40\nshow\n");
-		Assert.Contains("toggle btn_Radio_On.png 624,152", s[0]);
-		Assert.Contains("toggle btn_Radio_Off.png 376,214", s[0]);
-		Assert.Contains("slider SliderBG.png 384,291 0.25", s[0]);
+		Assert.Contains("toggle btn_Radio_Off.png 624,152", s[0]);
+		Assert.Contains("toggle btn_Radio_On.png 376,214", s[0]);
 	}
 
 	[Fact]

@@ -320,7 +320,7 @@ public class Challenge : MonoBehaviour
 		});
 		iTween.ValueTo(this.gameObject, new Hashtable{
 			{"from", btnTitan.position}, 
-			{"to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.3f), 1f)}, 
+			{"to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.2f), 1f)}, 
 			{"onupdate", "cbTitan"}, 
 			{"time", 0.3f}, 
 			{"easetype", "easeInBack"}, 

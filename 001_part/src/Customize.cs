@@ -299,6 +299,7 @@ public class Customize: MonoBehaviour {
 		}
 		if (sprPointsBG != null) {
 			sprPointsBG.destroy();
+			sprPointsBG = null;
 		}
 		if (btnPrev != null) {
 			btnPrev.destroy();

@@ -99,6 +99,7 @@ public class Fallout : MonoBehaviour
 
 	public void ExitTouchStart ()
 	{
+		isInTransition = true;
 		Game.Zoom = 3;
 		iTween.ValueTo(gameObject, iTween.Hash(
 			"from", sprTouchStart.position,
@@ -183,6 +184,7 @@ public class Fallout : MonoBehaviour
 	public void CheckLives ()
 	{
 		Animating = false;
+		isInTransition = false;
 		if(Game.State == States.Tutorial || Game.Lives >= 1) PlayStart();
 		else{
 			Game.PlayState = PlayStates.GameOver;	

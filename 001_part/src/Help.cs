@@ -149,9 +149,10 @@ public class Help : MonoBehaviour
 	}
 
 	private void LoadMenu (){
-		// Animating is set only by cbAnimState with false and cleared in LoadMain, so as written
-		// it stays false and these guards never block.
+		// Animating is set while the buttons slide, and cleared by cbAnimState or LoadMain, so
+		// Back and Escape wait for a slide to end.
 		if (Animating){ return; }
+		Animating = true;
 
 		iTween.ValueTo(gameObject, new Hashtable{
 			{ "from", btnInstructions.position },
@@ -178,6 +179,7 @@ public class Help : MonoBehaviour
 
 	private void GoBack (){
 		if (Animating){ return; }
+		Animating = true;
 
 		iTween.ValueTo(gameObject, new Hashtable{
 			{ "from", btnInstructions.position },

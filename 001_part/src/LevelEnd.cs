@@ -357,10 +357,12 @@ public class LevelEnd : MonoBehaviour
 
   /// <summary>
   /// Each tween starts from the sprite's current position, so the exit can begin from wherever the
-  /// slide-in left it.
+  /// slide-in left it. Clearing Animating stops a held touch from restarting the exit, and lets a
+  /// later LoadTakeover slide in again.
   /// </summary>
   public virtual void ExitTakeover()
   {
+    Animating = false;
     iTween.ValueTo(this.gameObject,
       new Hashtable() { {"from",sprTakeover.position},
       {"to",  new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f),
@@ -433,6 +435,8 @@ public class LevelEnd : MonoBehaviour
     if(btnRetry != null) btnRetry.destroy();
     if(btnContinue != null) btnContinue.destroy();
     if(btnMainMenu != null) btnMainMenu.destroy();
+    if(sprTakeover != null) sprTakeover.destroy();
+    if(sprPlatform != null) sprPlatform.destroy();
 
     // Text instances are removed by destroying their client object, unlike sprites and buttons,
     // which have their own destroy.

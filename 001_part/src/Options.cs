@@ -153,10 +153,10 @@ public class Options : UnityEngine.MonoBehaviour
 				btnInfo.hidden = !inSubState;
 				btnBack.hidden = !inSubState;
 			}
-			// Escape (the Android back key) leaves Options without calling Game.SaveSettings,
-			// unlike the Back button.
+			// Escape (the Android back key) saves and leaves Options as the Back button does.
 			if (inSubState && Input.GetKeyDown(KeyCode.Escape))
 			{
+				Game.SaveSettings();
 				Game.Manager.FadeToState(TitleStates.Start);
 			}
 		}
@@ -263,7 +263,7 @@ public class Options : UnityEngine.MonoBehaviour
 	
 	/// <summary>
 	/// Chooses the control scheme for the tapped radio, or copies the sound toggle's state into
-	/// Game.EnableAudio. The choice is not saved until Back is pressed.
+	/// Game.EnableAudio. The choice is not saved until Back or Escape is pressed.
 	/// </summary>
 	public virtual void ToggleHandler(UIToggleButton objUIButton)
 	{
@@ -311,8 +311,7 @@ public class Options : UnityEngine.MonoBehaviour
 		}
 		else if (RuntimeServices.EqualityOperator(a, btnBack))
 		{
-			// Settings are saved only on this path, before the fade back to the title start
-			// screen.
+			// Settings are saved before the fade back to the title start screen.
 			Game.SaveSettings();
 			Game.Manager.FadeToState(TitleStates.Start);
 		}

@@ -341,6 +341,10 @@ public class TimeOut : MonoBehaviour
             {
                 sprPlatform.destroy();
             }
+            if (sprTakeover != null)
+            {
+                sprTakeover.destroy();
+            }
         }  
     }
 

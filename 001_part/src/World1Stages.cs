@@ -70,8 +70,8 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
         ResetPos();
       }
       if ((!Unloading)) {
-        // ResetAnim is set again only by LoadChallenge, so the slide-in plays once per visit, not
-        // every frame.
+        // ResetAnim is set again only by LoadChallenge and ResetPos, so the slide-in plays once per
+        // visit, not every frame.
         if (((bool)(inSubState) && ResetAnim)) {
           LoadMenu();
         }
@@ -323,6 +323,7 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     // The locked sprite is snapped onto btnStage2 here, not to its own start position from
     // Initialize.
     sprStage2.position = btnStage2.position;
+    ResetAnim = true;
   }
   
   public virtual void Main() {

@@ -85,8 +85,8 @@ public class World2Stages : MonoBehaviour
 				ResetPos();
 			if(!Unloading)
 			{
-				// ResetAnim is true on first entry and after LoadChallenge, so the slide-in plays
-				// once per visit rather than every frame.
+				// ResetAnim is true on first entry and after LoadChallenge or ResetPos, so the
+				// slide-in plays once per visit rather than every frame.
 				if(inSubState && ResetAnim)
 					LoadMenu();
 				
@@ -455,6 +455,7 @@ public class World2Stages : MonoBehaviour
 		
 		sprStage2.position = btnStage2.position;
 		sprStage3.position = btnStage3.position;
+		ResetAnim = true;
 	}
 	
 	public virtual void Main(){}

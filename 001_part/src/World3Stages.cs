@@ -105,8 +105,8 @@ public class World3Stages : MonoBehaviour
 			
 			if (!Unloading)
 			{
-				// ResetAnim is set back to true only by LoadChallenge, so the slide-in replays
-				// each time this sub-menu is entered again.
+				// ResetAnim is set back to true only by LoadChallenge and ResetPos, so the slide-in
+				// replays each time this sub-menu is entered again.
 				if (inSubState && ResetAnim)
 				{
 					LoadMenu();
@@ -509,5 +509,6 @@ public class World3Stages : MonoBehaviour
 		// Locked sprites copy their buttons' spots rather than using their own offsets.
 		sprStage2.position = btnStage2.position;
 		sprStage3.position = btnStage3.position;
+		ResetAnim = true;
 	}
 }

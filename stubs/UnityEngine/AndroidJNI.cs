@@ -14,7 +14,7 @@ namespace UnityEngine
 		public IntPtr l;
 	}
 
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		internal static readonly Dictionary<IntPtr, object> objects = new Dictionary<IntPtr, object>();
 		readonly IntPtr handle;
@@ -26,15 +26,19 @@ namespace UnityEngine
 		}
 
 		public IntPtr GetRawObject() { return handle; }
+
+		/// <summary>Releases the reference: the handle no longer names the value.</summary>
+		public void Dispose() { objects.Remove(handle); }
 	}
 
 	public static class AndroidJNI
 	{
 		static readonly List<string> names = new List<string> { null };
+		static int handles;
 
 		internal static IntPtr Handle(object value)
 		{
-			IntPtr h = new IntPtr(AndroidJavaObject.objects.Count + 1);
+			IntPtr h = new IntPtr(++handles);
 			AndroidJavaObject.objects[h] = value;
 			return h;
 		}

@@ -127,6 +127,8 @@ namespace MunerisPlugin
             args[2].z = timed;
             args[3].z = end;
             AndroidJNI.CallStaticVoidMethod(sender, method, args);
+            javaname.Dispose();
+            javaparams.Dispose();
         }
 
         private void InitializeFlurry(string apiKey, string appVersion, string clipsCurrency, string clipsImage, int clipsReward, string circleCurrency, string circleImage, int circleReward, bool enableVideo)
@@ -473,7 +475,7 @@ namespace MunerisPlugin
         public void LoadTakeover(string zone, Muneris.TakeoverDelegate callback)
         {
             if (!this.enabled) {
-                callback.TakeoverLoadFailed();
+                if (callback != null) callback.TakeoverLoadFailed();
                 return;
             }
             string did = Muneris.NativeInterface.GetDeviceID();
