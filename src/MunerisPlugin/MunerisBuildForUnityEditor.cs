@@ -199,36 +199,36 @@ namespace MunerisPlugin
                 // "default" is read before "clips" and "appCircle" because both fall back to it.
                 // For example, default {points:5, currency:"Gems"} with clips {points:10} gives
                 // clips 10 Gems and circle 5 Gems.
-                if (jsonRewards.HasKey("default")) {
+                if (jsonRewards.ContainsKey("default")) {
                     LitJson.JsonData jsonDefaultRewards = jsonRewards["default"];
-                    if (jsonDefaultRewards.HasKey("points")) {
+                    if (jsonDefaultRewards.ContainsKey("points")) {
                         defaultReward = (int) jsonDefaultRewards["points"];
                     }
-                    if (jsonDefaultRewards.HasKey("currency")) {
+                    if (jsonDefaultRewards.ContainsKey("currency")) {
                         defaultCurrency = jsonDefaultRewards["currency"].ToString();
                     }
-                    if (jsonDefaultRewards.HasKey("image")) {
+                    if (jsonDefaultRewards.ContainsKey("image")) {
                         defaultImage = jsonDefaultRewards["image"].ToString();
                     }
                 }
-                if (jsonRewards.HasKey("clips")) {
+                if (jsonRewards.ContainsKey("clips")) {
                     LitJson.JsonData r = jsonRewards["clips"];
-                    clipsReward = r.HasKey("points") ? (int) r["points"] : defaultReward;
+                    clipsReward = r.ContainsKey("points") ? (int) r["points"] : defaultReward;
                     // This assigns the fields, not locals, and RequestMessages later uses these
                     // currency names.
-                    clipsCurrency = r.HasKey("currency") ? r["currency"].ToString() : defaultCurrency;
-                    clipsImage = r.HasKey("image") ? r["image"].ToString() : defaultImage;
+                    clipsCurrency = r.ContainsKey("currency") ? r["currency"].ToString() : defaultCurrency;
+                    clipsImage = r.ContainsKey("image") ? r["image"].ToString() : defaultImage;
                 }
                 else {
                     clipsReward = defaultReward;
                     clipsCurrency = defaultCurrency;
                     clipsImage = defaultImage;
                 }
-                if (jsonRewards.HasKey("appCircle")) {
+                if (jsonRewards.ContainsKey("appCircle")) {
                     LitJson.JsonData r = jsonRewards["appCircle"];
-                    circleReward = r.HasKey("points") ? (int) r["points"] : defaultReward;
-                    circleCurrency = r.HasKey("currency") ? r["currency"].ToString() : defaultCurrency;
-                    circleImage = r.HasKey("image") ? r["image"].ToString() : defaultImage;
+                    circleReward = r.ContainsKey("points") ? (int) r["points"] : defaultReward;
+                    circleCurrency = r.ContainsKey("currency") ? r["currency"].ToString() : defaultCurrency;
+                    circleImage = r.ContainsKey("image") ? r["image"].ToString() : defaultImage;
                 }
                 else {
                     circleReward = defaultReward;
@@ -239,7 +239,7 @@ namespace MunerisPlugin
             Debug.Log("Flurry clips reward: " + clipsReward);
             Debug.Log("Flurry circle reward: " + circleReward);
             // Video defaults to enabled when videoEnabled is absent.
-            bool enableVideo = data.Get("videoEnabled") != null ? ((LitJson.JsonData)data.Get("videoEnabled")).GetBoolean() : true;
+            bool enableVideo = data.Get("videoEnabled") != null ? (bool)(LitJson.JsonData)data.Get("videoEnabled") : true;
             InitializeFlurry(apiKey, Muneris.Manager.GetApplicationVersion(), clipsCurrency, clipsImage, clipsReward,
                              circleCurrency, circleImage, circleReward, enableVideo);
         }
@@ -294,7 +294,7 @@ namespace MunerisPlugin
             if (jsonZonesData != null)
             {
                 LitJson.JsonData jsonZones = jsonZonesData["zones"];
-                if (jsonZones != null && jsonZones.HasKey(zone))
+                if (jsonZones != null && jsonZones.ContainsKey(zone))
                 {
                     loadZone = jsonZones[zone].ToString();
                 }
@@ -451,7 +451,7 @@ namespace MunerisPlugin
             // empty override counts the same as none.
             this.overrideURL = data.Get("url") != null ? data.Get("url").ToString() : null;
             // More apps is enabled unless "enabled" is given and false.
-            this.enabled = data.Get("enabled") != null ? ((LitJson.JsonData)data.Get("enabled")).ToBoolean() : true;
+            this.enabled = data.Get("enabled") != null ? (bool)(LitJson.JsonData)data.Get("enabled") : true;
             if (!this.enabled) {
                 Muneris.Manager.Log("Moreapps is disabled");
             }
@@ -531,7 +531,7 @@ namespace MunerisPlugin
                 // "ty" of "c" means a credit message, which must carry body.credits. Anything else
                 // is text and must carry body.text. Every message needs "id", "body" and "subj".
                 int type = jsonMsg["ty"].ToString() == "c" ? Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT : Muneris.MessageTypes.MUNERIS_MESSAGE_TEXT;
-                int reward = type == Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT ? jsonMsg["body"]["credits"].GetInt() : 0;
+                int reward = type == Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT ? (int)jsonMsg["body"]["credits"] : 0;
                 string text = type == Muneris.MessageTypes.MUNERIS_MESSAGE_TEXT ? jsonMsg["body"]["text"].ToString() : string.Empty;
                 request.Append(new Muneris.MunerisMessage(jsonMsg["id"].ToString(), type, jsonMsg["body"], jsonMsg["subj"].ToString(), text, reward));
             }
