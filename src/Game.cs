@@ -300,9 +300,9 @@ public class Game : MonoBehaviour
 			}
 			// Stops the screen from sleeping during play, since tilt input produces no touches.
 			// This is skipped on the title screen.
-			if (State != States.Title && Screen.sleepTimeout != -1)
+			if (State != States.Title && Screen.sleepTimeout != SleepTimeout.NeverSleep)
 			{
-				Screen.sleepTimeout = -1;
+				Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			}
 			// Each branch only toggles objects whose active state differs, which avoids
 			// re-activating the whole hierarchy every frame.
