@@ -9,8 +9,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Muneris's jobs, each through a launch of the host with the Muneris server stand-in on the
-/// loopback address, fed with this test's envars and messages files.
+/// What the game asks of Muneris, each through a launch of the host with the Muneris server
+/// stand-in on the loopback address, fed with this test's envars and messages files.
 /// </summary>
 public class MunerisTests : IDisposable
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The play jobs, each run from the start as a player types them: the title menus to a stage, the
+/// Playing the game, each part run from the start as a player types them: the title menus to a stage, the
 /// host's play levels, the notices' buttons. Points tapped are the centres `show` prints.
 /// </summary>
 public class PlayTests

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The title side played from the start: the title menu, the first-run screen and each menu job,
+/// The title side played from the start: the title menu, the first-run screen and each menu's work,
 /// by typed commands on the host's own levels (button centres as `show` prints them).
 /// </summary>
 public class TitleTests
