@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -31,22 +30,22 @@ public class Intro : MonoBehaviour
 
 	public virtual void Start()
 	{
-		var gameObject = GameObject.FindWithTag("UIBackgrounds");
-		if (gameObject == null)
+		var backgroundObject = GameObject.FindWithTag("UIBackgrounds");
+		if (backgroundObject == null)
 		{
-			gameObject = ((GameObject)UnityEngine.Object.Instantiate(background, Vector3.zero, Quaternion.identity));
-			gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UISpriteManager)((UIToolkit)gameObject.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+			backgroundObject = ((GameObject)UnityEngine.Object.Instantiate(background, Vector3.zero, Quaternion.identity));
+			backgroundObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)backgroundObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		backgroundUI = ((UIToolkit)gameObject.GetComponent(typeof(UIToolkit)));
-		background = gameObject;
+		backgroundUI = ((UIToolkit)backgroundObject.GetComponent(typeof(UIToolkit)));
+		background = backgroundObject;
 	}
 
 	public virtual void Update()
 	{
 		if (backgroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Background UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		inState = Game.State == States.Intro;
