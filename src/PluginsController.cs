@@ -117,9 +117,9 @@ public class PluginsController : MonoBehaviour
 	}
 	
 	// Handle app pause and resume
-	public void OnApplicationPause(bool which) {
+	public void OnApplicationPause(bool paused) {
 
-		if (which)
+		if (paused)
 			Manager.EndSession ();
 		else
 			Manager.BeginSession ();
