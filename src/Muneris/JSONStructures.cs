@@ -80,9 +80,8 @@ namespace Muneris {
 			Manager mgr = Manager.GetSingleton();
 			JSONHeader header = new JSONHeader();
 			
-			JSONAppData app = null;
 			// The app block is always built as Android data, whatever the platform.
-			app = new AndroidAppData() { packageName = Manager.GetBundleId() };
+			JSONAppData app = new AndroidAppData() { packageName = Manager.GetBundleId() };
 			app.ver = Manager.GetApplicationVersion();
 			header.app = app;
 			
