@@ -255,13 +255,13 @@ namespace MunerisPlugin
             int circleReward = GetFlurryCircleReward();
             if (clipsReward > 0) {
                 LitJson.JsonData body = new LitJson.JsonData();
-                Muneris.MunerisMessage m = new Muneris.MunerisMessage("FLURRY_MSG_" + this.msgId++, Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT, body, this.clipsCurrency, clipsReward);
-                inbox.Append(m);
+                Muneris.MunerisMessage message = new Muneris.MunerisMessage("FLURRY_MSG_" + this.msgId++, Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT, body, this.clipsCurrency, clipsReward);
+                inbox.Append(message);
             }
             if (circleReward > 0) {
                 LitJson.JsonData body = new LitJson.JsonData();
-                Muneris.MunerisMessage m = new Muneris.MunerisMessage("FLURRY_MSG_" + this.msgId++, Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT, body, this.circleCurrency, circleReward);
-                inbox.Append(m);
+                Muneris.MunerisMessage message = new Muneris.MunerisMessage("FLURRY_MSG_" + this.msgId++, Muneris.MessageTypes.MUNERIS_MESSAGE_CREDIT, body, this.circleCurrency, circleReward);
+                inbox.Append(message);
             }
             ResetFlurryRewards();
         }
@@ -478,7 +478,7 @@ namespace MunerisPlugin
                 if (callback != null) callback.TakeoverLoadFailed();
                 return;
             }
-            string did = Muneris.NativeInterface.GetDeviceID();
+            string deviceId = Muneris.NativeInterface.GetDeviceID();
             string bundleID = Muneris.Manager.GetBundleId();
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
@@ -495,9 +495,9 @@ namespace MunerisPlugin
                     string osString = (Application.platform == RuntimePlatform.Android ? "/android/" : "/ios/");
                     // The default page address is built from the platform segment, the device id
                     // and the bundle id.
-                    Muneris.NativeInterface.DisplayURL("https://muneris.pelmevel.com/moreapps" + osString + "?device=" + did + "&app=" + bundleID);
+                    Muneris.NativeInterface.DisplayURL("https://muneris.pelmevel.com/moreapps" + osString + "?device=" + deviceId + "&app=" + bundleID);
                 } else {
-                    string url = this.overrideURL.Replace("{deviceID}", did);
+                    string url = this.overrideURL.Replace("{deviceID}", deviceId);
                     Muneris.NativeInterface.DisplayURL(url);
                 }
             }
