@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class Game : MonoBehaviour
@@ -190,10 +189,9 @@ public class Game : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		int num = 0;
 		UnityEngine.Object.DontDestroyOnLoad(this);
-		DeviceTimeout = (float)Screen.sleepTimeout;
-		Screen.sleepTimeout = (int)num;
+		DeviceTimeout = Screen.sleepTimeout;
+		Screen.sleepTimeout = 0;
 		Application.targetFrameRate = targetFPS;
 		Tips = new string[10]
 		{
@@ -213,9 +211,9 @@ public class Game : MonoBehaviour
 	public virtual void Start()
 	{
 		sprFade = fadeToolkit.addSprite("Black.png", 0, 0, 0);
-		sprFade.setSize((float)UI.GetScreenWidth(), (float)UI.GetScreenHeight());
+		sprFade.setSize(UI.GetScreenWidth(), UI.GetScreenHeight());
 		sprLoading = loadingToolkit.addSprite("LoadingBG.jpg", 0, 0, 1);
-		sprLoading.setSize((float)UI.GetScreenWidth(), (float)UI.GetScreenHeight());
+		sprLoading.setSize(UI.GetScreenWidth(), UI.GetScreenHeight());
 		sprLoading.hidden = true;
 		fadeMaterial = fadeToolkit.renderer.sharedMaterial;
 		txtRoot = new UIText(textUI, "Bebas", "Bebas.png");
@@ -275,8 +273,8 @@ public class Game : MonoBehaviour
 			// respawns are not timed.
 			if (PlayState == PlayStates.Play && CanMove)
 			{
-				PlayElapsed += (float)1 * Time.deltaTime;
-				TrialElapsed += (float)1 * Time.deltaTime;
+				PlayElapsed += Time.deltaTime;
+				TrialElapsed += Time.deltaTime;
 			}
 			if (Player == null)
 			{
@@ -418,7 +416,7 @@ public class Game : MonoBehaviour
 		}
 		else
 		{
-			TiltSpeed = (float)PlayerPref.GetInt("TiltSpeed");
+			TiltSpeed = PlayerPref.GetInt("TiltSpeed");
 		}
 		if (!PlayerPref.HasKey("EnableAudio"))
 		{
@@ -656,9 +654,9 @@ public class Game : MonoBehaviour
 	/// </summary>
 	public virtual string TimeElapsed()
 	{
-		int num = (int)(PlayElapsed / (float)60);
-		int num2 = (int)(PlayElapsed % (float)60);
-		return string.Format("{0:00}:{1:00}", num, num2);
+		int minutes = (int)(PlayElapsed / 60f);
+		int seconds = (int)(PlayElapsed % 60f);
+		return string.Format("{0:00}:{1:00}", minutes, seconds);
 	}
 
 	/// <summary>
@@ -863,28 +861,28 @@ public class Game : MonoBehaviour
 	/// </summary>
 	public virtual void SubmitWorldScore(long time)
 	{
-		string text = null;
+		string boardId = null;
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			switch (State)
 			{
 			case States.TimeTrial:
-				text = "1089797";
+				boardId = "1089797";
 				break;
 			case States.World1:
-				text = "1089827";
+				boardId = "1089827";
 				break;
 			case States.World2:
-				text = "1089837";
+				boardId = "1089837";
 				break;
 			case States.World3:
-				text = "1089847";
+				boardId = "1089847";
 				break;
 			}
 			if (OpenFeintFacade.getInstance().isUserLoggedIn())
 			{
-				Debug.Log((object)("Submitting OpenFeint score: " + time + ", " + TimeFormat((int)time) + " board ID: " + text));
-				OpenFeintFacade.getInstance().SubmitHighScore(time, TimeFormat((int)time), text, false);
+				Debug.Log("Submitting OpenFeint score: " + time + ", " + TimeFormat((int)time) + " board ID: " + boardId);
+				OpenFeintFacade.getInstance().SubmitHighScore(time, TimeFormat((int)time), boardId, false);
 			}
 		}
 		else if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -892,20 +890,20 @@ public class Game : MonoBehaviour
 			switch (State)
 			{
 			case States.TimeTrial:
-				text = "ultimaze_leaderboard_global";
+				boardId = "ultimaze_leaderboard_global";
 				break;
 			case States.World1:
-				text = "ultimaze_leaderboard_undiscovered";
+				boardId = "ultimaze_leaderboard_undiscovered";
 				break;
 			case States.World2:
-				text = "ultimaze_leaderboard_titan";
+				boardId = "ultimaze_leaderboard_titan";
 				break;
 			case States.World3:
-				text = "ultimaze_leaderboard_ultramaze";
+				boardId = "ultimaze_leaderboard_ultramaze";
 				break;
 			}
-			Debug.Log((object)("Submitting GameCenter score: " + time + ", " + TimeFormat((int)time) + " board ID: " + text));
-			GameCenterBinding.reportScore(time, text);
+			Debug.Log("Submitting GameCenter score: " + time + ", " + TimeFormat((int)time) + " board ID: " + boardId);
+			GameCenterBinding.reportScore(time, boardId);
 		}
 	}
 
@@ -1019,7 +1017,7 @@ public class Game : MonoBehaviour
 			LoadProgress = Mathf.Clamp(LoadProgress, 0f, 1f);
 			yield return null;
 		}
-		if ((bool)Sound.Manager && (NextState == States.World1 || NextState == States.World2 || NextState == States.World3 || NextState == States.TimeTrial || NextState == States.Tutorial))
+		if (Sound.Manager && (NextState == States.World1 || NextState == States.World2 || NextState == States.World3 || NextState == States.TimeTrial || NextState == States.Tutorial))
 		{
 			Sound.Manager.Play("Tron", true);
 		}
@@ -1287,7 +1285,7 @@ public class Game : MonoBehaviour
 	{
 		// World numbers here are the integer value of State, so the rank table's world keys follow
 		// the order of the States enum.
-		int num = GetStageRank((int)State, Stage, iVal);
+		int rank = GetStageRank((int)State, Stage, iVal);
 		switch (State)
 		{
 		case States.World1:
@@ -1299,7 +1297,7 @@ public class Game : MonoBehaviour
 				if (iVal < PlayerPref.GetInt("World1Stage1Time"))
 				{
 					PlayerPref.SetInt("World1Stage1Time", iVal);
-					PlayerPref.SetInt("World1Stage1Rank", num);
+					PlayerPref.SetInt("World1Stage1Rank", rank);
 				}
 				// The next stage unlocks on any clear, record or not, but only while NoTimeLimit
 				// is set.
@@ -1312,7 +1310,7 @@ public class Game : MonoBehaviour
 				if (iVal < PlayerPref.GetInt("World1Stage2Time"))
 				{
 					PlayerPref.SetInt("World1Stage2Time", iVal);
-					PlayerPref.SetInt("World1Stage2Rank", num);
+					PlayerPref.SetInt("World1Stage2Rank", rank);
 				}
 				break;
 			}
@@ -1321,11 +1319,11 @@ public class Game : MonoBehaviour
 			switch (Stage)
 			{
 			case 1:
-				Debug.Log((object)(iVal + " vs " + PlayerPref.GetInt("World2Stage1Time")));
+				Debug.Log(iVal + " vs " + PlayerPref.GetInt("World2Stage1Time"));
 				if (iVal < PlayerPref.GetInt("World2Stage1Time"))
 				{
 					PlayerPref.SetInt("World2Stage1Time", iVal);
-					PlayerPref.SetInt("World2Stage1Rank", num);
+					PlayerPref.SetInt("World2Stage1Rank", rank);
 				}
 				if (GetBool("NoTimeLimit") && !GetBool("World2Stage2Unlocked"))
 				{
@@ -1333,11 +1331,11 @@ public class Game : MonoBehaviour
 				}
 				break;
 			case 2:
-				Debug.Log((object)(iVal + " vs " + PlayerPref.GetInt("World2Stage2Time")));
+				Debug.Log(iVal + " vs " + PlayerPref.GetInt("World2Stage2Time"));
 				if (iVal < PlayerPref.GetInt("World2Stage2Time"))
 				{
 					PlayerPref.SetInt("World2Stage2Time", iVal);
-					PlayerPref.SetInt("World2Stage2Rank", num);
+					PlayerPref.SetInt("World2Stage2Rank", rank);
 				}
 				if (GetBool("NoTimeLimit") && !GetBool("World2Stage3Unlocked"))
 				{
@@ -1345,11 +1343,11 @@ public class Game : MonoBehaviour
 				}
 				break;
 			case 3:
-				Debug.Log((object)(iVal + " vs " + PlayerPref.GetInt("World2Stage3Time")));
+				Debug.Log(iVal + " vs " + PlayerPref.GetInt("World2Stage3Time"));
 				if (iVal < PlayerPref.GetInt("World2Stage3Time"))
 				{
 					PlayerPref.SetInt("World2Stage3Time", iVal);
-					PlayerPref.SetInt("World2Stage3Rank", num);
+					PlayerPref.SetInt("World2Stage3Rank", rank);
 				}
 				break;
 			}
@@ -1361,7 +1359,7 @@ public class Game : MonoBehaviour
 				if (iVal < PlayerPref.GetInt("World3Stage1Time"))
 				{
 					PlayerPref.SetInt("World3Stage1Time", iVal);
-					PlayerPref.SetInt("World3Stage1Rank", num);
+					PlayerPref.SetInt("World3Stage1Rank", rank);
 				}
 				if (!GetBool("World3Stage2Unlocked"))
 				{
@@ -1372,7 +1370,7 @@ public class Game : MonoBehaviour
 				if (iVal < PlayerPref.GetInt("World3Stage2Time"))
 				{
 					PlayerPref.SetInt("World3Stage2Time", iVal);
-					PlayerPref.SetInt("World3Stage2Rank", num);
+					PlayerPref.SetInt("World3Stage2Rank", rank);
 				}
 				if (!GetBool("World3Stage3Unlocked"))
 				{
@@ -1383,7 +1381,7 @@ public class Game : MonoBehaviour
 				if (iVal < PlayerPref.GetInt("World3Stage3Time"))
 				{
 					PlayerPref.SetInt("World3Stage3Time", iVal);
-					PlayerPref.SetInt("World3Stage3Rank", num);
+					PlayerPref.SetInt("World3Stage3Rank", rank);
 				}
 				break;
 			}
@@ -1450,9 +1448,9 @@ public class Game : MonoBehaviour
 	/// </summary>
 	public virtual string TimeFormat(int sVal)
 	{
-		int num = sVal / 60;
-		int num2 = sVal % 60;
-		return string.Format("{0:00}:{1:00}", num, num2);
+		int minutes = sVal / 60;
+		int seconds = sVal % 60;
+		return string.Format("{0:00}:{1:00}", minutes, seconds);
 	}
 
 	/// <summary>
@@ -1464,7 +1462,7 @@ public class Game : MonoBehaviour
 		Manager = (Game)UnityEngine.Object.FindObjectOfType(typeof(Game));
 		if (Manager == null)
 		{
-			Debug.Log((object)"Could not locate the Game Manager.");
+			Debug.Log("Could not locate the Game Manager.");
 		}
 	}
 }
