@@ -268,24 +268,23 @@ public class Options : UnityEngine.MonoBehaviour
 	public virtual void ToggleHandler(UIToggleButton objUIButton)
 	{
 		Sound.Manager.Play("ButtonSelect");
-		UIToggleButton a = objUIButton;
-		if (RuntimeServices.EqualityOperator(a, optTiltWithJoyStick))
+		if (objUIButton == optTiltWithJoyStick)
 		{
 			Game.MazeControl = MazeControls.TiltSingle;
 		}
-		else if (RuntimeServices.EqualityOperator(a, optFullTilt))
+		else if (objUIButton == optFullTilt)
 		{
 			Game.MazeControl = MazeControls.Tilt;
 		}
-		else if (RuntimeServices.EqualityOperator(a, optJoystickOnly))
+		else if (objUIButton == optJoystickOnly)
 		{
 			Game.MazeControl = MazeControls.Dual;
 		}
-		else if (RuntimeServices.EqualityOperator(a, optSmartTilt))
+		else if (objUIButton == optSmartTilt)
 		{
 			Game.MazeControl = MazeControls.SmartTilt;
 		}
-		else if (RuntimeServices.EqualityOperator(a, optSound))
+		else if (objUIButton == optSound)
 		{
 			Game.EnableAudio = optSound.selected;
 		}
@@ -304,12 +303,11 @@ public class Options : UnityEngine.MonoBehaviour
 		ani = objUIButton.scaleFromTo(0.1f, new Vector3(1, 1, 1), new Vector3(1.3f, 1.3f, 1), Easing.Linear.easeInOut);
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
-		UIButton a = objUIButton;
-		if (RuntimeServices.EqualityOperator(a, btnInfo))
+		if (objUIButton == btnInfo)
 		{
 			Application.OpenURL(Game.InfoPage);
 		}
-		else if (RuntimeServices.EqualityOperator(a, btnBack))
+		else if (objUIButton == btnBack)
 		{
 			// Settings are saved before the fade back to the title start screen.
 			Game.SaveSettings();
