@@ -48,21 +48,20 @@ public class Extras : MonoBehaviour
 	{
 		// The UICommon toolkit is shared; a new one is made from the foreground prefab and
 		// parented under UIParent only when none is found by tag.
-		GameObject gameObject = GameObject.FindWithTag("UICommon");
-		if (gameObject == null)
+		GameObject uiCommon = GameObject.FindWithTag("UICommon");
+		if (uiCommon == null)
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity);
-			gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UISpriteManager)(UIToolkit)gameObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
+			uiCommon = (GameObject)UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity);
+			uiCommon.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)uiCommon.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		foregroundUI = (UIToolkit)gameObject.GetComponent(typeof(UIToolkit));
+		foregroundUI = (UIToolkit)uiCommon.GetComponent(typeof(UIToolkit));
 		// foreground now refers to the scene object in use rather than the prefab.
-		foreground = gameObject;
+		foreground = uiCommon;
 	}
 
 	public virtual void Update()
 	{
-		Extras extras = this;
 		// Update does nothing until Start has found or made the toolkit, since buttons cannot be
 		// built without it.
 		if (foregroundUI == null)
@@ -71,13 +70,7 @@ public class Extras : MonoBehaviour
 			return;
 		}
 		inState = Game.State == States.Title;
-		Extras extras2 = this;
-		bool flag = inState;
-		if (flag)
-		{
-			flag = Game.TitleState == TitleStates.Extras;
-		}
-		extras2.inSubState = flag;
+		inSubState = inState && Game.TitleState == TitleStates.Extras;
 		if (Initialized)
 		{
 			if (!Unloading)
@@ -86,37 +79,27 @@ public class Extras : MonoBehaviour
 				// plays once each time the extras substate is entered; LoadMenu clears it.
 				if (inSubState && ResetAnim)
 				{
-					extras.LoadMenu();
+					LoadMenu();
 				}
 				if (!Game.NoExtras)
 				{
-					UITouchableSprite obj = btnUpgrade;
-					int num = (!inSubState) ? 1 : 0;
-					((UITouchableSprite)obj).hidden = (byte)num != 0;
+					btnUpgrade.hidden = !inSubState;
 				}
 				// Leaderboard is only shown when GameCenterEnabled is set; otherwise it keeps the
 				// hidden state it was created with.
 				if (Game.GameCenterEnabled)
 				{
-					UITouchableSprite obj2 = btnLeaderboard;
-					int num2 = (!inSubState) ? 1 : 0;
-					((UITouchableSprite)obj2).hidden = (byte)num2 != 0;
+					btnLeaderboard.hidden = !inSubState;
 				}
-				UITouchableSprite obj3 = btnCustomization;
-				int num3 = (!inSubState) ? 1 : 0;
-				((UITouchableSprite)obj3).hidden = (byte)num3 != 0;
-				UITouchableSprite obj4 = btnMore;
-				int num4 = (!inSubState) ? 1 : 0;
-				((UITouchableSprite)obj4).hidden = (byte)num4 != 0;
+				btnCustomization.hidden = !inSubState;
+				btnMore.hidden = !inSubState;
 				// This check runs after btnMore's visibility is set from inSubState, so when more
 				// apps are disabled it wins and keeps the button hidden every frame.
 				if (!Muneris.Manager.IsMoreAppsEnabled())
 				{
 					((UITouchableSprite)btnMore).hidden = true;
 				}
-				UITouchableSprite obj5 = btnBack;
-				int num5 = (!inSubState) ? 1 : 0;
-				((UITouchableSprite)obj5).hidden = (byte)num5 != 0;
+				btnBack.hidden = !inSubState;
 			}
 		}
 		else if (inSubState && !isBusy)
@@ -127,7 +110,7 @@ public class Extras : MonoBehaviour
 		// them built first.
 		if (inSubState && Input.GetKeyDown(KeyCode.Escape))
 		{
-			extras.GoBack();
+			GoBack();
 		}
 	}
 
@@ -167,26 +150,24 @@ public class Extras : MonoBehaviour
 
 	public virtual void DownHandler(UIButton objUIButton)
 	{
-		Extras extras = this;
 		// A 0.05 s scale up to 1.3 with autoreverse gives a quick pulse back to normal size on
 		// every press, including Back.
 		ani = objUIButton.scaleFromTo(0.05f, new Vector3(1f, 1f, 1f), new Vector3(1.3f, 1.3f, 1f), Easing.Linear.easeInOut);
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
-		UIButton uIButton = objUIButton;
-		if (!RuntimeServices.EqualityOperator(uIButton, btnUpgrade))
+		if (objUIButton != btnUpgrade)
 		{
-			if (!RuntimeServices.EqualityOperator(uIButton, btnLeaderboard))
+			if (objUIButton != btnLeaderboard)
 			{
-				if (!RuntimeServices.EqualityOperator(uIButton, btnCustomization))
+				if (objUIButton != btnCustomization)
 				{
-					if (!RuntimeServices.EqualityOperator(uIButton, btnMore))
+					if (objUIButton != btnMore)
 					{
-						if (!RuntimeServices.EqualityOperator(uIButton, btnBack))
+						if (objUIButton != btnBack)
 						{
 							return;
 						}
-						extras.GoBack();
+						GoBack();
 						return;
 					}
 					Muneris.Manager.ShowMoreApps(null);
@@ -198,12 +179,11 @@ public class Extras : MonoBehaviour
 			// Leaderboard opens GameCenter on iOS and the OpenFeint dashboard on Android; on any
 			// other platform the press only pulses and plays the sound.
 			RuntimePlatform platform = Application.platform;
-			RuntimePlatform runtimePlatform = platform;
-			if (runtimePlatform == RuntimePlatform.IPhonePlayer)
+			if (platform == RuntimePlatform.IPhonePlayer)
 			{
 				GameCenterBinding.showLeaderboardWithTimeScope(GameCenterLeaderboardTimeScope.AllTime);
 			}
-			else if (runtimePlatform == RuntimePlatform.Android)
+			else if (platform == RuntimePlatform.Android)
 			{
 				OpenFeintFacade.getInstance().OpenDashboard(null);
 			}
@@ -223,48 +203,44 @@ public class Extras : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = this.gameObject;
 		// Each button tweens from its current position to an x 0.2 from the right edge, a positive
 		// offset, while Initialize parks them at -0.2, so the buttons slide in from that side.
-		Boo.Lang.Hash hash = new Boo.Lang.Hash();
-		((Hashtable)hash).Add("from", ((UITouchableSprite)btnUpgrade).position);
-		((Hashtable)hash).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.2f), 1f));
-		((Hashtable)hash).Add("onstart", "cbAnimState");
-		((Hashtable)hash).Add("onstartparams", true);
-		((Hashtable)hash).Add("onupdate", "cbUpgrade");
-		((Hashtable)hash).Add("time", 0.3f);
-		((Hashtable)hash).Add("easetype", "spring");
-		((Hashtable)hash).Add("delay", 0);
-		iTween.ValueTo(gameObject, (Hashtable)hash);
-		GameObject gameObject2 = this.gameObject;
-		Boo.Lang.Hash hash2 = new Boo.Lang.Hash();
-		((Hashtable)hash2).Add("from", ((UITouchableSprite)btnLeaderboard).position);
-		((Hashtable)hash2).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.4f), 1f));
-		((Hashtable)hash2).Add("onupdate", "cbLeaderboard");
-		((Hashtable)hash2).Add("time", 0.3f);
-		((Hashtable)hash2).Add("easetype", "spring");
-		((Hashtable)hash2).Add("delay", 0.15f);
-		iTween.ValueTo(gameObject2, (Hashtable)hash2);
-		GameObject gameObject3 = this.gameObject;
-		Boo.Lang.Hash hash3 = new Boo.Lang.Hash();
-		((Hashtable)hash3).Add("from", ((UITouchableSprite)btnCustomization).position);
-		((Hashtable)hash3).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.6f), 1f));
-		((Hashtable)hash3).Add("onupdate", "cbCustomize");
-		((Hashtable)hash3).Add("time", 0.3f);
-		((Hashtable)hash3).Add("easetype", "spring");
-		((Hashtable)hash3).Add("delay", 0.3f);
-		iTween.ValueTo(gameObject3, (Hashtable)hash3);
-		GameObject gameObject4 = this.gameObject;
-		Boo.Lang.Hash hash4 = new Boo.Lang.Hash();
-		((Hashtable)hash4).Add("from", ((UITouchableSprite)btnMore).position);
-		((Hashtable)hash4).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.8f), 1f));
-		((Hashtable)hash4).Add("oncomplete", "cbAnimState");
-		((Hashtable)hash4).Add("oncompleteparams", false);
-		((Hashtable)hash4).Add("onupdate", "cbMore");
-		((Hashtable)hash4).Add("time", 0.3f);
-		((Hashtable)hash4).Add("easetype", "spring");
-		((Hashtable)hash4).Add("delay", 0.45f);
-		iTween.ValueTo(gameObject4, (Hashtable)hash4);
+		Boo.Lang.Hash upgradeTween = new Boo.Lang.Hash();
+		upgradeTween.Add("from", btnUpgrade.position);
+		upgradeTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.2f), 1f));
+		upgradeTween.Add("onstart", "cbAnimState");
+		upgradeTween.Add("onstartparams", true);
+		upgradeTween.Add("onupdate", "cbUpgrade");
+		upgradeTween.Add("time", 0.3f);
+		upgradeTween.Add("easetype", "spring");
+		upgradeTween.Add("delay", 0);
+		iTween.ValueTo(gameObject, upgradeTween);
+		Boo.Lang.Hash leaderboardTween = new Boo.Lang.Hash();
+		leaderboardTween.Add("from", btnLeaderboard.position);
+		leaderboardTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.4f), 1f));
+		leaderboardTween.Add("onupdate", "cbLeaderboard");
+		leaderboardTween.Add("time", 0.3f);
+		leaderboardTween.Add("easetype", "spring");
+		leaderboardTween.Add("delay", 0.15f);
+		iTween.ValueTo(gameObject, leaderboardTween);
+		Boo.Lang.Hash customizationTween = new Boo.Lang.Hash();
+		customizationTween.Add("from", btnCustomization.position);
+		customizationTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.6f), 1f));
+		customizationTween.Add("onupdate", "cbCustomize");
+		customizationTween.Add("time", 0.3f);
+		customizationTween.Add("easetype", "spring");
+		customizationTween.Add("delay", 0.3f);
+		iTween.ValueTo(gameObject, customizationTween);
+		Boo.Lang.Hash moreTween = new Boo.Lang.Hash();
+		moreTween.Add("from", btnMore.position);
+		moreTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.8f), 1f));
+		moreTween.Add("oncomplete", "cbAnimState");
+		moreTween.Add("oncompleteparams", false);
+		moreTween.Add("onupdate", "cbMore");
+		moreTween.Add("time", 0.3f);
+		moreTween.Add("easetype", "spring");
+		moreTween.Add("delay", 0.45f);
+		iTween.ValueTo(gameObject, moreTween);
 		ResetAnim = false;
 	}
 
@@ -276,47 +252,43 @@ public class Extras : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = this.gameObject;
 		// The back button has no tween here or in LoadMenu; it stays at its fixed corner and only
 		// its hidden flag changes.
-		Boo.Lang.Hash hash = new Boo.Lang.Hash();
-		((Hashtable)hash).Add("from", ((UITouchableSprite)btnUpgrade).position);
-		((Hashtable)hash).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.2f), 1f));
-		((Hashtable)hash).Add("onstart", "cbAnimState");
-		((Hashtable)hash).Add("onstartparams", true);
-		((Hashtable)hash).Add("onupdate", "cbUpgrade");
-		((Hashtable)hash).Add("time", 0.3f);
-		((Hashtable)hash).Add("easetype", "easeInBack");
-		((Hashtable)hash).Add("delay", 0);
-		iTween.ValueTo(gameObject, (Hashtable)hash);
-		GameObject gameObject2 = this.gameObject;
-		Boo.Lang.Hash hash2 = new Boo.Lang.Hash();
-		((Hashtable)hash2).Add("from", ((UITouchableSprite)btnLeaderboard).position);
-		((Hashtable)hash2).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.4f), 1f));
-		((Hashtable)hash2).Add("onupdate", "cbLeaderboard");
-		((Hashtable)hash2).Add("time", 0.3f);
-		((Hashtable)hash2).Add("easetype", "easeInBack");
-		((Hashtable)hash2).Add("delay", 0);
-		iTween.ValueTo(gameObject2, (Hashtable)hash2);
-		GameObject gameObject3 = this.gameObject;
-		Boo.Lang.Hash hash3 = new Boo.Lang.Hash();
-		((Hashtable)hash3).Add("from", ((UITouchableSprite)btnCustomization).position);
-		((Hashtable)hash3).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.6f), 1f));
-		((Hashtable)hash3).Add("onupdate", "cbCustomize");
-		((Hashtable)hash3).Add("time", 0.3f);
-		((Hashtable)hash3).Add("easetype", "easeInBack");
-		((Hashtable)hash3).Add("delay", 0);
-		iTween.ValueTo(gameObject3, (Hashtable)hash3);
-		GameObject gameObject4 = this.gameObject;
-		Boo.Lang.Hash hash4 = new Boo.Lang.Hash();
-		((Hashtable)hash4).Add("from", ((UITouchableSprite)btnMore).position);
-		((Hashtable)hash4).Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.8f), 1f));
-		((Hashtable)hash4).Add("oncomplete", "LoadMain");
-		((Hashtable)hash4).Add("onupdate", "cbMore");
-		((Hashtable)hash4).Add("time", 0.3f);
-		((Hashtable)hash4).Add("easetype", "easeInBack");
-		((Hashtable)hash4).Add("delay", 0);
-		iTween.ValueTo(gameObject4, (Hashtable)hash4);
+		Boo.Lang.Hash upgradeTween = new Boo.Lang.Hash();
+		upgradeTween.Add("from", btnUpgrade.position);
+		upgradeTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.2f), 1f));
+		upgradeTween.Add("onstart", "cbAnimState");
+		upgradeTween.Add("onstartparams", true);
+		upgradeTween.Add("onupdate", "cbUpgrade");
+		upgradeTween.Add("time", 0.3f);
+		upgradeTween.Add("easetype", "easeInBack");
+		upgradeTween.Add("delay", 0);
+		iTween.ValueTo(gameObject, upgradeTween);
+		Boo.Lang.Hash leaderboardTween = new Boo.Lang.Hash();
+		leaderboardTween.Add("from", btnLeaderboard.position);
+		leaderboardTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.4f), 1f));
+		leaderboardTween.Add("onupdate", "cbLeaderboard");
+		leaderboardTween.Add("time", 0.3f);
+		leaderboardTween.Add("easetype", "easeInBack");
+		leaderboardTween.Add("delay", 0);
+		iTween.ValueTo(gameObject, leaderboardTween);
+		Boo.Lang.Hash customizationTween = new Boo.Lang.Hash();
+		customizationTween.Add("from", btnCustomization.position);
+		customizationTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.6f), 1f));
+		customizationTween.Add("onupdate", "cbCustomize");
+		customizationTween.Add("time", 0.3f);
+		customizationTween.Add("easetype", "easeInBack");
+		customizationTween.Add("delay", 0);
+		iTween.ValueTo(gameObject, customizationTween);
+		Boo.Lang.Hash moreTween = new Boo.Lang.Hash();
+		moreTween.Add("from", btnMore.position);
+		moreTween.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), 0f - UIRelative.yPercentFrom(UIyAnchor.Top, 0.8f), 1f));
+		moreTween.Add("oncomplete", "LoadMain");
+		moreTween.Add("onupdate", "cbMore");
+		moreTween.Add("time", 0.3f);
+		moreTween.Add("easetype", "easeInBack");
+		moreTween.Add("delay", 0);
+		iTween.ValueTo(gameObject, moreTween);
 	}
 
 	private void LoadMain()
@@ -334,22 +306,22 @@ public class Extras : MonoBehaviour
 
 	private void cbUpgrade(Vector3 vPos)
 	{
-		((UITouchableSprite)btnUpgrade).position = vPos;
+		btnUpgrade.position = vPos;
 	}
 
 	private void cbLeaderboard(Vector3 vPos)
 	{
-		((UITouchableSprite)btnLeaderboard).position = vPos;
+		btnLeaderboard.position = vPos;
 	}
 
 	private void cbCustomize(Vector3 vPos)
 	{
-		((UITouchableSprite)btnCustomization).position = vPos;
+		btnCustomization.position = vPos;
 	}
 
 	private void cbMore(Vector3 vPos)
 	{
-		((UITouchableSprite)btnMore).position = vPos;
+		btnMore.position = vPos;
 	}
 
 	public virtual void OnDestroy()
