@@ -27,7 +27,7 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
   
   public virtual void Start() {
     global::UnityEngine.GameObject existBackgroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UIBackgrounds")));
-    if (((existBackgroundUI == null) || (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(existBackgroundUI, null)))) {
+    if (existBackgroundUI == null) {
       existBackgroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.Instantiate(background, global::UnityEngine.Vector3.zero, global::UnityEngine.Quaternion.identity)));
       existBackgroundUI.transform.parent = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UIParent"))).transform;
       ((global::UIToolkit)(existBackgroundUI.GetComponent(typeof(global::UIToolkit)))).loadTextureAndPrepareForUse();
@@ -37,7 +37,7 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     // Uses the UICommon foreground toolkit shared with other menu screens; Initialize waits for
     // Update so nothing is built until the sub-state is active.
     global::UnityEngine.GameObject existForegroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UICommon")));
-    if (((existForegroundUI == null) || (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(existForegroundUI, null)))) {
+    if (existForegroundUI == null) {
       existForegroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.Instantiate(foreground, global::UnityEngine.Vector3.zero, global::UnityEngine.Quaternion.identity)));
       existForegroundUI.transform.parent = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UIParent"))).transform;
       ((global::UIToolkit)(existForegroundUI.GetComponent(typeof(global::UIToolkit)))).loadTextureAndPrepareForUse();
@@ -47,19 +47,19 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
   }
   
   public virtual void Update() {
-    if (((backgroundUI == null) || (global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(backgroundUI, null)))) {
-      global::UnityEngine.Debug.Log(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+    if (backgroundUI == null) {
+      global::UnityEngine.Debug.Log("Background UI toolkit is not initialized on " + Game.State);
       return;
     }
-    if (((foregroundUI == null) || (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(foregroundUI, null)))) {
-      global::UnityEngine.Debug.Log(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Foreground UI toolkit is not initialized on ", Game.State));
+    if (foregroundUI == null) {
+      global::UnityEngine.Debug.Log("Foreground UI toolkit is not initialized on " + Game.State);
       return;
     }
-    inState = (int)Game.State == (int)global::States.Title;
-    inSubState = (bool)(inState && (int)Game.TitleState == (int)global::TitleStates.World1Stages);
+    inState = Game.State == global::States.Title;
+    inSubState = inState && Game.TitleState == global::TitleStates.World1Stages;
     // isBusy keeps Initialize from running again while it is already in progress.
     if ((!Initialized)) {
-      if (((bool)(inSubState) && !(isBusy))) {
+      if ((inSubState && !(isBusy))) {
         Initialize();
       }
     }
@@ -72,25 +72,25 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
       if ((!Unloading)) {
         // ResetAnim is set again only by LoadChallenge and ResetPos, so the slide-in plays once per
         // visit, not every frame.
-        if (((bool)(inSubState) && ResetAnim)) {
+        if ((inSubState && ResetAnim)) {
           LoadMenu();
         }
-    if ((bool)(inSubState)) {
+    if (inSubState) {
       // A missing rank key reads as 0, matching the 0-star images the buttons are created with.
       // The rank picks an image such as Stage1_2Star_N.png for rank 2, so every possible rank
       // needs a matching sprite in the atlas.
       int stage1Rank = PlayerPref.GetInt("World1Stage1Rank", 0);
       int stage2Rank = PlayerPref.GetInt("World1Stage2Rank", 0);
-      btnStage1.setSpriteImage(global::Boo.Lang.Runtime.RuntimeServices.op_Addition(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Stage1_", (object)stage1Rank), "Star_N.png"));
-      btnStage2.setSpriteImage(global::Boo.Lang.Runtime.RuntimeServices.op_Addition(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Stage2_", (object)stage2Rank), "Star_N.png"));
-      sprStage2.setSpriteImage(global::Boo.Lang.Runtime.RuntimeServices.op_Addition(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Stage2_", (object)stage2Rank), "Star_N.png"));
+      btnStage1.setSpriteImage("Stage1_" + stage1Rank + "Star_N.png");
+      btnStage2.setSpriteImage("Stage2_" + stage2Rank + "Star_N.png");
+      sprStage2.setSpriteImage("Stage2_" + stage2Rank + "Star_N.png");
     }
     bool World1Stage2Unlocked = global::Game.GetBool("World1Stage2Unlocked");
     // Works out to "hidden unless unlocked and in the sub-state": the real stage 2 button shows
     // only once World1Stage2Unlocked is set.
-    btnStage2.hidden = (bool)(((bool)(World1Stage2Unlocked) && !(inSubState)) || (((bool)(!(World1Stage2Unlocked))) || (!(inSubState))));
+    btnStage2.hidden = !World1Stage2Unlocked || !inSubState;
     // The greyed, untouchable copy is shown in its place while stage 2 is locked.
-    sprStage2.hidden = (bool)((bool)(World1Stage2Unlocked) || (!(inSubState)));
+    sprStage2.hidden = World1Stage2Unlocked || !inSubState;
     btnUndiscovered.hidden = (!inSubState);
     btnBack.hidden = (!inSubState);
     btnStage1.hidden = (!inSubState);
@@ -98,7 +98,7 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     }
 
     // The Escape key (the Android back key) leaves the same way as the back button.
-    if ((bool)(inSubState) && (UnityEngine.Input.GetKeyDown (UnityEngine.KeyCode.Escape))) {
+    if (inSubState && (UnityEngine.Input.GetKeyDown (UnityEngine.KeyCode.Escape))) {
       GoBack ();
     }
   }
@@ -108,30 +108,30 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     // Every button shares DownHandler, which tells them apart by reference.
     btnUndiscovered = global::UIButton.create(foregroundUI, "btn_Undiscovered_N.png", "btn_Undiscovered_N.png", 0, 0, 1);
     btnUndiscovered.centerize();
-    btnUndiscovered.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), 0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.2f)), 1);
+    btnUndiscovered.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, 0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.2f)), 1);
     btnUndiscovered.onTouchDown += new global::System.Action<global::UIButton>(this.DownHandler);
     btnStage1 = global::UIButton.create(foregroundUI, "Stage1_0Star_N.png", "Stage1_0Star_N.png", 0, 0, 1);
     btnStage1.centerize();
     // A negative offset from the right edge places stage buttons past the screen edge; LoadMenu
     // slides them in to 0.2 from the right.
-    btnStage1.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.25f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.4f)), 1);
+    btnStage1.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.25f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.4f)), 1);
     btnStage1.onTouchDown += new global::System.Action<global::UIButton>(this.DownHandler);
     btnStage1.hidden = true;
     btnStage2 = global::UIButton.create(foregroundUI, "Stage2_0Star_N.png", "Stage2_0Star_N.png", 0, 0, 1);
     btnStage2.centerize();
-    btnStage2.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.25f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.6f)), 1);
+    btnStage2.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.25f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.6f)), 1);
     btnStage2.onTouchDown += new global::System.Action<global::UIButton>(this.DownHandler);
     btnStage2.hidden = true;
     sprStage2 = foregroundUI.addSprite("Stage2_0Star_N.png", 0, 0, 1);
     sprStage2.centerize();
     // Starts slightly closer than btnStage2 horizontally, but cbStage2 and ResetPos move it onto
     // btnStage2's position before it is shown.
-    sprStage2.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.7f)), 1);
+    sprStage2.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.7f)), 1);
     sprStage2.color = global::UnityEngine.Color.gray;
     sprStage2.hidden = true;
     btnBack = global::UIButton.create(foregroundUI, "btn_BackRound_N.png", "btn_BackRound_N.png", 0, 0, 1);
     btnBack.centerize();
-    btnBack.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Left), 0.15f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Bottom), 0.15f)), 1);
+    btnBack.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Left, 0.15f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Bottom, 0.15f)), 1);
     btnBack.onTouchDown += new global::System.Action<global::UIButton>(this.DownHandler);
     LoadMenu();
     Initialized = true;
@@ -142,14 +142,12 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     ani = global::UIObjectAnimationExtensions.scaleFromTo(objUIButton, 0.05f, new global::UnityEngine.Vector3(1, 1, 1), new global::UnityEngine.Vector3(1.3f, 1.3f, 1), new global::System.Func<float, float>(global::Easing.Linear.easeInOut));
     ani.autoreverse = true;
     global::Sound.Manager.Play("ButtonSelect");
-    global::UIButton btnObject = objUIButton;
-    object last = (object)(btnObject);
-    if (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(last, btnUndiscovered))
+    if (objUIButton == btnUndiscovered)
     {
       GoBack();
       return;
     }
-    else if (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(last, btnStage1))
+    else if (objUIButton == btnStage1)
     {
       // Stage 1 starts at checkpoint 0 with no rotation. The restart fields copy the checkpoint so
       // that dying before any new checkpoint respawns at the stage start.
@@ -160,10 +158,10 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
       Game.RestartIndex = Game.CPIndex;
       Game.RestartRotation = Game.CPRotation;
       Game.RestartWorld = 3;
-      Game.Lives = ((int)(PlayerPref.GetInt("Lives")));
+      Game.Lives = PlayerPref.GetInt("Lives");
       return;
     }
-    else if (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(last, btnStage2))
+    else if (objUIButton == btnStage2)
     {
       Game.Manager.LoadLevel(3, global::States.World1, global::PlayStates.Intro);
       Game.Stage = 2;
@@ -174,10 +172,10 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
       Game.RestartIndex = Game.CPIndex;
       Game.RestartRotation = Game.CPRotation;
       Game.RestartWorld = 3;
-      Game.Lives = ((int)(PlayerPref.GetInt("Lives")));
+      Game.Lives = PlayerPref.GetInt("Lives");
       return;
     }
-    else if (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(last, btnBack))
+    else if (objUIButton == btnBack)
     {
       GoBack();
       return;
@@ -190,10 +188,9 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     if ((Animating)) {
       return;
     }
-    global::UnityEngine.GameObject gameObject = this.gameObject;
     global::Boo.Lang.Hash tweenHash1 = new global::Boo.Lang.Hash();
     tweenHash1.Add("from", btnStage1.position);
-    tweenHash1.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), 0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.4f)), 1));
+    tweenHash1.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, 0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.4f)), 1));
     tweenHash1.Add("onupdate", "cbStage1");
     tweenHash1.Add("time", 0.3f);
     tweenHash1.Add("easetype", "spring");
@@ -201,17 +198,16 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     // completion reports the menu as no longer animating.
     tweenHash1.Add("delay", 0);
     global::iTween.ValueTo(gameObject, tweenHash1);
-    global::UnityEngine.GameObject gameObject0 = this.gameObject;
     global::Boo.Lang.Hash tweenHash2 = new global::Boo.Lang.Hash();
     tweenHash2.Add("from", btnStage2.position);
-    tweenHash2.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), 0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.6f)), 1));
+    tweenHash2.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, 0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.6f)), 1));
     tweenHash2.Add("oncomplete", "cbAnimState");
     tweenHash2.Add("oncompleteparams", false);
     tweenHash2.Add("onupdate", "cbStage2");
     tweenHash2.Add("time", 0.3f);
     tweenHash2.Add("easetype", "spring");
     tweenHash2.Add("delay", 0.15f);
-    global::iTween.ValueTo(gameObject0, tweenHash2);
+    global::iTween.ValueTo(gameObject, tweenHash2);
 
     // Cleared at once, not on completion, so Update does not start new tweens on every frame of
     // the slide.
@@ -224,10 +220,9 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     if (Animating) {
       return;
     }
-    global::UnityEngine.GameObject gameObject = this.gameObject;
     global::Boo.Lang.Hash tweenHash1 = new global::Boo.Lang.Hash();
     tweenHash1.Add("from", btnUndiscovered.position);
-    tweenHash1.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), 0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.3f)), 1));
+    tweenHash1.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, 0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.3f)), 1));
     tweenHash1.Add("onstart", "cbAnimState");
     tweenHash1.Add("onstartparams", true);
     tweenHash1.Add("onupdate", "cbUndiscovered");
@@ -238,27 +233,25 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     tweenHash1.Add("easetype", "spring");
     tweenHash1.Add("delay", 0);
     global::iTween.ValueTo(gameObject, tweenHash1);
-    global::UnityEngine.GameObject gameObject0 = this.gameObject;
     global::Boo.Lang.Hash tweenHash2 = new global::Boo.Lang.Hash();
     tweenHash2.Add("from", btnStage1.position);
     // Sends the stage buttons back off-screen, mirroring their start positions in Initialize.
-    tweenHash2.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.4f)), 1));
+    tweenHash2.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.4f)), 1));
     tweenHash2.Add("onupdate", "cbStage1");
     tweenHash2.Add("time", 0.3f);
     tweenHash2.Add("easetype", "spring");
     tweenHash2.Add("delay", 0);
-    global::iTween.ValueTo(gameObject0, tweenHash2);
-    global::UnityEngine.GameObject gameObject1 = this.gameObject;
+    global::iTween.ValueTo(gameObject, tweenHash2);
     global::Boo.Lang.Hash tweenHash3 = new global::Boo.Lang.Hash();
     tweenHash3.Add("from", btnStage2.position);
-    tweenHash3.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.6f)), 1));
+    tweenHash3.Add("to", new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.6f)), 1));
     tweenHash3.Add("oncomplete", "cbAnimState");
     tweenHash3.Add("oncompleteparams", false);
     tweenHash3.Add("onupdate", "cbStage2");
     tweenHash3.Add("time", 0.3f);
     tweenHash3.Add("easetype", "spring");
     tweenHash3.Add("delay", 0);
-    global::iTween.ValueTo(gameObject1, tweenHash3);
+    global::iTween.ValueTo(gameObject, tweenHash3);
 
     ResetAnim = false;
   }
@@ -270,7 +263,7 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     // Waits a frame after the state change, then returns the undiscovered button to its resting
     // spot so the next visit starts from there.
     yield return typeof(global::UnityEngine.WaitForEndOfFrame);
-    btnUndiscovered.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), 0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.2f)), 1);
+    btnUndiscovered.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, 0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.2f)), 1);
   }
   
   private void cbAnimState (bool bVal) {
@@ -299,27 +292,27 @@ public class World1Stages : global::UnityEngine.MonoBehaviour {
     // Guards against destroying the elements twice.
     if (Unloading) return;
     Unloading = true;
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(btnUndiscovered, null)) {
+    if (btnUndiscovered != null) {
       btnUndiscovered.destroy();
     }
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(btnStage1, null)) {
+    if (btnStage1 != null) {
       btnStage1.destroy();
     }
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(btnStage2, null)) {
+    if (btnStage2 != null) {
       btnStage2.destroy();
     }
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(sprStage2, null)) {
+    if (sprStage2 != null) {
       sprStage2.destroy();
     }
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(btnBack, null)) {
+    if (btnBack != null) {
       btnBack.destroy();
     }
   }
   
   public virtual void ResetPos() {
-    btnUndiscovered.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), 0.2f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.2f)), 1);
-    btnStage1.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.25f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.4f)), 1);
-    btnStage2.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Right), -0.25f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.6f)), 1);
+    btnUndiscovered.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, 0.2f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.2f)), 1);
+    btnStage1.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.25f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.4f)), 1);
+    btnStage2.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Right, -0.25f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.6f)), 1);
     // The locked sprite is snapped onto btnStage2 here, not to its own start position from
     // Initialize.
     sprStage2.position = btnStage2.position;
