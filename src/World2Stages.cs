@@ -30,27 +30,27 @@ public class World2Stages : MonoBehaviour
 	{
 		// Reuse a shared toolkit when another menu already made one; only create and load its
 		// texture here when none exists, so menus share one atlas.
-		GameObject uiParent = GameObject.FindWithTag("UIBackgrounds");
-		if(uiParent == null)
+		GameObject toolkitObject = GameObject.FindWithTag("UIBackgrounds");
+		if(toolkitObject == null)
 		{
-			uiParent = Instantiate(background, Vector3.zero, Quaternion.identity) as GameObject;
-			uiParent.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			(uiParent.GetComponent(typeof(UIToolkit))as UIToolkit).loadTextureAndPrepareForUse();
+			toolkitObject = Instantiate(background, Vector3.zero, Quaternion.identity) as GameObject;
+			toolkitObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			(toolkitObject.GetComponent(typeof(UIToolkit))as UIToolkit).loadTextureAndPrepareForUse();
 		}
-		backgroundUI = uiParent.GetComponent(typeof(UIToolkit))as UIToolkit;
+		backgroundUI = toolkitObject.GetComponent(typeof(UIToolkit))as UIToolkit;
 		// The prefab fields are replaced by the live instance, so after Start they no longer refer
 		// to the prefab.
-		background = uiParent;
+		background = toolkitObject;
 		
-		uiParent = GameObject.FindWithTag("UICommon");
-		if(uiParent == null)
+		toolkitObject = GameObject.FindWithTag("UICommon");
+		if(toolkitObject == null)
 		{
-			uiParent = Instantiate(foreground, Vector3.zero, Quaternion.identity) as GameObject;
-			uiParent.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			(uiParent.GetComponent(typeof(UIToolkit))as UIToolkit).loadTextureAndPrepareForUse();
+			toolkitObject = Instantiate(foreground, Vector3.zero, Quaternion.identity) as GameObject;
+			toolkitObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			(toolkitObject.GetComponent(typeof(UIToolkit))as UIToolkit).loadTextureAndPrepareForUse();
 		}
-		foregroundUI = uiParent.GetComponent(typeof(UIToolkit))as UIToolkit;
-		foreground = uiParent;
+		foregroundUI = toolkitObject.GetComponent(typeof(UIToolkit))as UIToolkit;
+		foreground = toolkitObject;
 	}
 	
 	public virtual void Update()
@@ -95,17 +95,17 @@ public class World2Stages : MonoBehaviour
 					// Ranks default to 0 when never saved, which selects the "0Star" image; the
 					// rank number is spliced straight into the sprite name, so every possible rank
 					// needs a matching image in the atlas.
-					int ind1 = PlayerPref.GetInt("World2Stage1Rank", 0),
-						ind2 = PlayerPref.GetInt("World2Stage2Rank", 0),
-						ind3 = PlayerPref.GetInt("World2Stage3Rank", 0);
-					btnStage1.setSpriteImage("Stage1_" + ind1 + "Star_N.png");
-					btnStage2.setSpriteImage("Stage2_" + ind2 + "Star_N.png");
-					btnStage3.setSpriteImage("Stage3_" + ind3 + "Star_N.png");
+					int stage1Rank = PlayerPref.GetInt("World2Stage1Rank", 0),
+						stage2Rank = PlayerPref.GetInt("World2Stage2Rank", 0),
+						stage3Rank = PlayerPref.GetInt("World2Stage3Rank", 0);
+					btnStage1.setSpriteImage("Stage1_" + stage1Rank + "Star_N.png");
+					btnStage2.setSpriteImage("Stage2_" + stage2Rank + "Star_N.png");
+					btnStage3.setSpriteImage("Stage3_" + stage3Rank + "Star_N.png");
 					
 					// The grey locked sprite mirrors the button's rank image so a stage looks the
 					// same apart from its tint.
-					sprStage2.setSpriteImage("Stage2_" + ind2 + "Star_N.png");
-					sprStage3.setSpriteImage("Stage3_" + ind3 + "Star_N.png");
+					sprStage2.setSpriteImage("Stage2_" + stage2Rank + "Star_N.png");
+					sprStage3.setSpriteImage("Stage3_" + stage3Rank + "Star_N.png");
 				}
 				
 				bool 	boolstage2Unlocked = Game.GetBool("World2Stage2Unlocked"),
