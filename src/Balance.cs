@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class Balance : UnityEngine.MonoBehaviour
@@ -94,28 +93,23 @@ public class Balance : UnityEngine.MonoBehaviour
 	{
 		if (backgroundUI == null)
 		{
-			UnityEngine.Debug.Log(RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+			UnityEngine.Debug.Log("Background UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (foregroundUI == null)
 		{
-			UnityEngine.Debug.Log(RuntimeServices.op_Addition("Foreground UI toolkit is not initialized on ", Game.State));
+			UnityEngine.Debug.Log("Foreground UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (textUI == null)
 		{
-			UnityEngine.Debug.Log(RuntimeServices.op_Addition("Text toolkit is not initialized on ", Game.State));
+			UnityEngine.Debug.Log("Text toolkit is not initialized on " + Game.State);
 			return;
 		}
 		// Visibility is recomputed every frame from the game state, so this component never has to
 		// be told when the tutorial enters or leaves Balance.
 		inState = Game.State == States.Tutorial;
-		bool subState = inState;
-		if (subState)
-		{
-			subState = Game.TutorialState == TutorialStates.Balance;
-		}
-		inSubState = subState;
+		inSubState = inState && Game.TutorialState == TutorialStates.Balance;
 		sprNoticeBG.hidden = !inSubState;
 		txtBody.hidden = !inSubState;
 		sprArrow.hidden = !inSubState;
@@ -158,7 +152,7 @@ public class Balance : UnityEngine.MonoBehaviour
 		txtBody.hidden = true;
 		sprNoticeBG = ((UISpriteManager)backgroundUI).addSprite("NoticeBG.jpg", 0, 0, 2);
 		// The notice background is stretched to fill the whole screen.
-		sprNoticeBG.setSize((float)UI.GetScreenWidth(), (float)UI.GetScreenHeight());
+		sprNoticeBG.setSize(UI.GetScreenWidth(), UI.GetScreenHeight());
 		sprArrow = ((UISpriteManager)foregroundUI).addSprite("ArrowLeft.png", 0, 0, 1);
 		sprArrow.centerize();
 		sprArrow.position = new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.2f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), 1f);
@@ -228,7 +222,7 @@ public class Balance : UnityEngine.MonoBehaviour
 		{
 			// The text instance is removed by destroying its client object rather than through
 			// destroy().
-			UnityEngine.Object.Destroy((UnityEngine.Object)((UIObject)txtBody).client);
+			UnityEngine.Object.Destroy(txtBody.client);
 		}
 	}
 
@@ -239,25 +233,23 @@ public class Balance : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void ArrowMove()
 	{
-		var gameObject = this.gameObject;
-		var hash = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash).Add((object)"from", (object)sprArrow.position);
-		((global::System.Collections.Hashtable)hash).Add((object)"to", (object)new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.25f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), (float)1));
-		((global::System.Collections.Hashtable)hash).Add((object)"onupdate", (object)"cbArrowLeft");
-		((global::System.Collections.Hashtable)hash).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash).Add((object)"delay", (object)0);
-		iTween.ValueTo(gameObject, (System.Collections.Hashtable)hash);
-		var gameObject2 = this.gameObject;
-		var hash2 = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash2).Add((object)"from", (object)new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.25f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), (float)1));
-		((global::System.Collections.Hashtable)hash2).Add((object)"to", (object)new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.2f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), (float)1));
-		((global::System.Collections.Hashtable)hash2).Add((object)"oncomplete", (object)"ArrowMove");
-		((global::System.Collections.Hashtable)hash2).Add((object)"onupdate", (object)"cbArrowLeft");
-		((global::System.Collections.Hashtable)hash2).Add((object)"onupdateparams", (object)"Rect");
-		((global::System.Collections.Hashtable)hash2).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash2).Add((object)"delay", (object)0.5f);
-		iTween.ValueTo(gameObject2, (System.Collections.Hashtable)hash2);
+		var arrowOut = new Boo.Lang.Hash();
+		arrowOut.Add("from", sprArrow.position);
+		arrowOut.Add("to", new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.25f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), 1f));
+		arrowOut.Add("onupdate", "cbArrowLeft");
+		arrowOut.Add("onupdateparams", "Vector3");
+		arrowOut.Add("time", 0.5f);
+		arrowOut.Add("delay", 0);
+		iTween.ValueTo(gameObject, arrowOut);
+		var arrowBack = new Boo.Lang.Hash();
+		arrowBack.Add("from", new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.25f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), 1f));
+		arrowBack.Add("to", new UnityEngine.Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.2f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.15f), 1f));
+		arrowBack.Add("oncomplete", "ArrowMove");
+		arrowBack.Add("onupdate", "cbArrowLeft");
+		arrowBack.Add("onupdateparams", "Rect");
+		arrowBack.Add("time", 0.5f);
+		arrowBack.Add("delay", 0.5f);
+		iTween.ValueTo(gameObject, arrowBack);
 	}
 
 	/// <summary>
@@ -276,80 +268,74 @@ public class Balance : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		var gameObject = this.gameObject;
-		var hash = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash).Add((object)"name", (object)"Count");
-		((global::System.Collections.Hashtable)hash).Add((object)"from", (object)UnityEngine.Vector3.zero);
-		((global::System.Collections.Hashtable)hash).Add((object)"to", (object)UnityEngine.Vector3.one);
-		((global::System.Collections.Hashtable)hash).Add((object)"onstart", (object)"cbAnimState");
-		((global::System.Collections.Hashtable)hash).Add((object)"onstartparams", (object)true);
-		((global::System.Collections.Hashtable)hash).Add((object)"onupdate", (object)"cb3");
-		((global::System.Collections.Hashtable)hash).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash).Add((object)"easetype", (object)"spring");
-		((global::System.Collections.Hashtable)hash).Add((object)"delay", (object)0);
+		var grow3 = new Boo.Lang.Hash();
+		grow3.Add("name", "Count");
+		grow3.Add("from", UnityEngine.Vector3.zero);
+		grow3.Add("to", UnityEngine.Vector3.one);
+		grow3.Add("onstart", "cbAnimState");
+		grow3.Add("onstartparams", true);
+		grow3.Add("onupdate", "cb3");
+		grow3.Add("onupdateparams", "Vector3");
+		grow3.Add("time", 0.5f);
+		grow3.Add("easetype", "spring");
+		grow3.Add("delay", 0);
 		// Each digit grows from zero to full scale in 0.5 s and then shrinks back in 0.5 s. With
 		// delays of 0, 0.5, 1, 1.5, 2 and 2.5, this shows 3 from 0 to 1 s, 2 from 1 to 2 s, and 1
 		// from 2 to 3 s.
-		iTween.ValueTo(gameObject, (System.Collections.Hashtable)hash);
-		var gameObject2 = this.gameObject;
-		var hash2 = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash2).Add((object)"name", (object)"Count");
-		((global::System.Collections.Hashtable)hash2).Add((object)"from", (object)UnityEngine.Vector3.one);
-		((global::System.Collections.Hashtable)hash2).Add((object)"to", (object)UnityEngine.Vector3.zero);
-		((global::System.Collections.Hashtable)hash2).Add((object)"onupdate", (object)"cb3");
-		((global::System.Collections.Hashtable)hash2).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash2).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash2).Add((object)"easetype", (object)"spring");
-		((global::System.Collections.Hashtable)hash2).Add((object)"delay", (object)0.5f);
-		iTween.ValueTo(gameObject2, (System.Collections.Hashtable)hash2);
-		var gameObject3 = this.gameObject;
-		var hash3 = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash3).Add((object)"name", (object)"Count");
-		((global::System.Collections.Hashtable)hash3).Add((object)"from", (object)UnityEngine.Vector3.zero);
-		((global::System.Collections.Hashtable)hash3).Add((object)"to", (object)UnityEngine.Vector3.one);
-		((global::System.Collections.Hashtable)hash3).Add((object)"onupdate", (object)"cb2");
-		((global::System.Collections.Hashtable)hash3).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash3).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash3).Add((object)"easetype", (object)"spring");
-		((global::System.Collections.Hashtable)hash3).Add((object)"delay", (object)1);
-		iTween.ValueTo(gameObject3, (System.Collections.Hashtable)hash3);
-		var gameObject4 = this.gameObject;
-		var hash4 = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash4).Add((object)"name", (object)"Count");
-		((global::System.Collections.Hashtable)hash4).Add((object)"from", (object)UnityEngine.Vector3.one);
-		((global::System.Collections.Hashtable)hash4).Add((object)"to", (object)UnityEngine.Vector3.zero);
-		((global::System.Collections.Hashtable)hash4).Add((object)"onupdate", (object)"cb2");
-		((global::System.Collections.Hashtable)hash4).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash4).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash4).Add((object)"easetype", (object)"spring");
-		((global::System.Collections.Hashtable)hash4).Add((object)"delay", (object)1.5f);
-		iTween.ValueTo(gameObject4, (System.Collections.Hashtable)hash4);
-		var gameObject5 = this.gameObject;
-		var hash5 = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash5).Add((object)"name", (object)"Count");
-		((global::System.Collections.Hashtable)hash5).Add((object)"from", (object)UnityEngine.Vector3.zero);
-		((global::System.Collections.Hashtable)hash5).Add((object)"to", (object)UnityEngine.Vector3.one);
-		((global::System.Collections.Hashtable)hash5).Add((object)"onupdate", (object)"cb1");
-		((global::System.Collections.Hashtable)hash5).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash5).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash5).Add((object)"easetype", (object)"spring");
-		((global::System.Collections.Hashtable)hash5).Add((object)"delay", (object)2);
-		iTween.ValueTo(gameObject5, (System.Collections.Hashtable)hash5);
-		var gameObject6 = this.gameObject;
-		var hash6 = new global::Boo.Lang.Hash();
-		((global::System.Collections.Hashtable)hash6).Add((object)"name", (object)"Count");
-		((global::System.Collections.Hashtable)hash6).Add((object)"from", (object)UnityEngine.Vector3.one);
-		((global::System.Collections.Hashtable)hash6).Add((object)"to", (object)UnityEngine.Vector3.zero);
-		((global::System.Collections.Hashtable)hash6).Add((object)"oncomplete", (object)"cbCentered");
-		((global::System.Collections.Hashtable)hash6).Add((object)"onupdate", (object)"cb1");
-		((global::System.Collections.Hashtable)hash6).Add((object)"onupdateparams", (object)"Vector3");
-		((global::System.Collections.Hashtable)hash6).Add((object)"time", (object)0.5f);
-		((global::System.Collections.Hashtable)hash6).Add((object)"easetype", (object)"spring");
-		((global::System.Collections.Hashtable)hash6).Add((object)"delay", (object)2.5f);
+		iTween.ValueTo(gameObject, grow3);
+		var shrink3 = new Boo.Lang.Hash();
+		shrink3.Add("name", "Count");
+		shrink3.Add("from", UnityEngine.Vector3.one);
+		shrink3.Add("to", UnityEngine.Vector3.zero);
+		shrink3.Add("onupdate", "cb3");
+		shrink3.Add("onupdateparams", "Vector3");
+		shrink3.Add("time", 0.5f);
+		shrink3.Add("easetype", "spring");
+		shrink3.Add("delay", 0.5f);
+		iTween.ValueTo(gameObject, shrink3);
+		var grow2 = new Boo.Lang.Hash();
+		grow2.Add("name", "Count");
+		grow2.Add("from", UnityEngine.Vector3.zero);
+		grow2.Add("to", UnityEngine.Vector3.one);
+		grow2.Add("onupdate", "cb2");
+		grow2.Add("onupdateparams", "Vector3");
+		grow2.Add("time", 0.5f);
+		grow2.Add("easetype", "spring");
+		grow2.Add("delay", 1);
+		iTween.ValueTo(gameObject, grow2);
+		var shrink2 = new Boo.Lang.Hash();
+		shrink2.Add("name", "Count");
+		shrink2.Add("from", UnityEngine.Vector3.one);
+		shrink2.Add("to", UnityEngine.Vector3.zero);
+		shrink2.Add("onupdate", "cb2");
+		shrink2.Add("onupdateparams", "Vector3");
+		shrink2.Add("time", 0.5f);
+		shrink2.Add("easetype", "spring");
+		shrink2.Add("delay", 1.5f);
+		iTween.ValueTo(gameObject, shrink2);
+		var grow1 = new Boo.Lang.Hash();
+		grow1.Add("name", "Count");
+		grow1.Add("from", UnityEngine.Vector3.zero);
+		grow1.Add("to", UnityEngine.Vector3.one);
+		grow1.Add("onupdate", "cb1");
+		grow1.Add("onupdateparams", "Vector3");
+		grow1.Add("time", 0.5f);
+		grow1.Add("easetype", "spring");
+		grow1.Add("delay", 2);
+		iTween.ValueTo(gameObject, grow1);
+		var shrink1 = new Boo.Lang.Hash();
+		shrink1.Add("name", "Count");
+		shrink1.Add("from", UnityEngine.Vector3.one);
+		shrink1.Add("to", UnityEngine.Vector3.zero);
+		shrink1.Add("oncomplete", "cbCentered");
+		shrink1.Add("onupdate", "cb1");
+		shrink1.Add("onupdateparams", "Vector3");
+		shrink1.Add("time", 0.5f);
+		shrink1.Add("easetype", "spring");
+		shrink1.Add("delay", 2.5f);
 		// Only this last tween has oncomplete, so cbCentered runs after about 3 s of holding level
 		// without a cancel.
-		iTween.ValueTo(gameObject6, (System.Collections.Hashtable)hash6);
+		iTween.ValueTo(gameObject, shrink1);
 	}
 
 	public virtual void cbAnimState(bool bVal)
