@@ -24,7 +24,7 @@ public class Vertical : global::UnityEngine.MonoBehaviour {
     // of that atlas is loaded; otherwise instantiate the prefab under the UIParent object and load
     // its texture before any sprite is added.
     global::UnityEngine.GameObject existBackgroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UIBackgrounds")));
-    if (((existBackgroundUI == null) || (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(existBackgroundUI, null)))) {
+    if (existBackgroundUI == null) {
       existBackgroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.Instantiate(background, global::UnityEngine.Vector3.zero, global::UnityEngine.Quaternion.identity)));
       existBackgroundUI.transform.parent = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UIParent"))).transform;
       ((global::UIToolkit)(existBackgroundUI.GetComponent(typeof(global::UIToolkit)))).loadTextureAndPrepareForUse();
@@ -33,7 +33,7 @@ public class Vertical : global::UnityEngine.MonoBehaviour {
     background = existBackgroundUI;
     // The foreground toolkit is shared the same way, found by the UITutorial tag.
     global::UnityEngine.GameObject existForegroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UITutorial")));
-    if (((existForegroundUI == null) || (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(existForegroundUI, null)))) {
+    if (existForegroundUI == null) {
       existForegroundUI = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.Instantiate(foreground, global::UnityEngine.Vector3.zero, global::UnityEngine.Quaternion.identity)));
       existForegroundUI.transform.parent = ((global::UnityEngine.GameObject)(global::UnityEngine.GameObject.FindWithTag("UIParent"))).transform;
       ((global::UIToolkit)(existForegroundUI.GetComponent(typeof(global::UIToolkit)))).loadTextureAndPrepareForUse();
@@ -46,18 +46,18 @@ public class Vertical : global::UnityEngine.MonoBehaviour {
   }
   
   public virtual void Update() {
-    if (((backgroundUI == null) || (global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(backgroundUI, null)))) {
-      global::UnityEngine.Debug.Log(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+    if (backgroundUI == null) {
+      global::UnityEngine.Debug.Log("Background UI toolkit is not initialized on " + Game.State);
       return;
     }
-    if (((foregroundUI == null) || (global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(foregroundUI, null)))) {
-      global::UnityEngine.Debug.Log(global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Foreground UI toolkit is not initialized on ", Game.State));
+    if (foregroundUI == null) {
+      global::UnityEngine.Debug.Log("Foreground UI toolkit is not initialized on " + Game.State);
       return;
     }
     // Visibility is recomputed every frame from the global state, so this page hides itself as
     // soon as the tutorial moves on, with no explicit close step.
-    inState = (int)Game.State == (int)global::States.Tutorial;
-    inSubState = (bool)(inState && (int)Game.TutorialState == (int)global::TutorialStates.Vertical);
+    inState = Game.State == global::States.Tutorial;
+    inSubState = inState && Game.TutorialState == global::TutorialStates.Vertical;
     sprNoticeBG.hidden = (!inSubState);
     sprInfo.hidden = (!inSubState);
     btnClose.hidden = (!inSubState);
@@ -73,11 +73,11 @@ public class Vertical : global::UnityEngine.MonoBehaviour {
     sprInfo.centerize();
     // Centre of the screen: half the width from the left edge, half the height down from the top
     // (y is negated).
-    sprInfo.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Left), 0.5f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Top), 0.5f)), 1);
+    sprInfo.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Left, 0.5f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Top, 0.5f)), 1);
     sprInfo.hidden = true;
     btnClose = global::UIButton.create(foregroundUI, "btn_OK_N.png", "btn_OK_N.png", 0, 0, 1);
     btnClose.centerize();
-    btnClose.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom((global::UIxAnchor)(global::UIxAnchor.Left), 0.5f), (-global::UIRelative.yPercentFrom((global::UIyAnchor)(global::UIyAnchor.Bottom), 0.1f)), 1);
+    btnClose.position = new global::UnityEngine.Vector3(global::UIRelative.xPercentFrom(global::UIxAnchor.Left, 0.5f), (-global::UIRelative.yPercentFrom(global::UIyAnchor.Bottom, 0.1f)), 1);
     btnClose.onTouchDown += new global::System.Action<global::UIButton>(this.DownHandler);
     btnClose.hidden = true;
     Initialized = true;
@@ -90,9 +90,7 @@ public class Vertical : global::UnityEngine.MonoBehaviour {
     ani = global::UIObjectAnimationExtensions.scaleFromTo(objUIButton, 0.1f, new global::UnityEngine.Vector3(1, 1, 1), new global::UnityEngine.Vector3(1.3f, 1.3f, 1), new global::System.Func<float, float>(global::Easing.Linear.easeInOut));
     ani.autoreverse = true;
     global::Sound.Manager.Play("ButtonSelect");
-    global::UIButton btnObject = objUIButton;
-    object last = (object)(btnObject);
-    if (true && global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(last, btnClose)) {
+    if (objUIButton == btnClose) {
       // Changing the sub-state is enough to close this page; the next Update hides every element.
       Game.TutorialState = global::TutorialStates.Balance;
       return;
@@ -108,13 +106,13 @@ public class Vertical : global::UnityEngine.MonoBehaviour {
     // sprites twice.
     if (Unloading) return;
     Unloading = true;
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(sprNoticeBG, null)) {
+    if (sprNoticeBG != null) {
       sprNoticeBG.destroy();
     }
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(sprInfo, null)) {
+    if (sprInfo != null) {
       sprInfo.destroy();
     }
-    if (false || !global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(btnClose, null)) {
+    if (btnClose != null) {
       btnClose.destroy();
     }
   }
