@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -31,8 +30,7 @@ public class TimeOut : MonoBehaviour
         // A shared UICommon toolkit is reused when one exists. Otherwise one is created under
         // UIParent, and its texture is prepared before sprites are added.
         GameObject gameObject = GameObject.FindWithTag("UICommon");
-        bool flag = gameObject == null;
-        if (flag)
+        if (gameObject == null)
         {
             gameObject = UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity) as GameObject;
             gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
@@ -55,39 +53,33 @@ public class TimeOut : MonoBehaviour
             // TimeOut.
             inState = Game.State == States.World1 || Game.State == States.World2 || Game.State == States.World3 || Game.State == States.Tutorial || Game.State == States.TimeTrial;
             inSubState = inState && Game.PlayState == PlayStates.TimeOut;
-            bool flag = !Initialized;
-            if (flag)
+            if (!Initialized)
             {
                 // Sprites are created lazily on the first time-out, not in Start, so the toolkit
                 // texture is already loaded when addSprite runs.
-                bool flag2 = inSubState && !isBusy;
-                if (flag2)
+                if (inSubState && !isBusy)
                 {
                     Initialize();
                 }
             }
             else
             {
-                bool flag3 = !Unloading;
-                if (flag3)
+                if (!Unloading)
                 {
                     // All three sprites follow inSubState every frame, so leaving TimeOut hides
                     // them without any exit animation.
                     sprTouchStart.hidden = !inSubState;
                     sprPlatform.hidden = !inSubState;
                     sprTakeover.hidden = !inSubState;
-                    bool flag4 = inSubState;
-                    if (flag4)
+                    if (inSubState)
                     {
-                        bool flag5 = ResetAnim;
-                        if (flag5)
+                        if (ResetAnim)
                         {
                             LoadTouchStart();
                         }
                         // Holding the button or a touch counts every frame, not just on press.
                         // Repeated calls are absorbed by the Animating and isTakingover checks.
-                        bool flag6 = Input.GetMouseButton(0) || Input.touchCount > 0;
-                        if (flag6)
+                        if (Input.GetMouseButton(0) || Input.touchCount > 0)
 						{
 							if (isTakingover)
             	                ExitTakeover();
@@ -191,8 +183,7 @@ public class TimeOut : MonoBehaviour
             // This is the same condition CheckLives uses, tested 0.3 seconds earlier, so
             // IsRespawning is set only when CheckLives will resume play. For example, with Lives
             // == 2 it resumes, and with Lives == 1 it ends the game.
-            bool flag = Game.State == States.Tutorial || Game.Lives > 1;
-            if (flag)
+            if (Game.State == States.Tutorial || Game.Lives > 1)
             	Game.IsRespawning = true;
         }
     }
@@ -272,8 +263,7 @@ public class TimeOut : MonoBehaviour
     {
         // The tutorial never spends the last life. Elsewhere a resume needs at least 2 lives, so
         // the life being spent is never the final one.
-        bool flag = Game.State == States.Tutorial || Game.Lives > 1;
-        if (flag)
+        if (Game.State == States.Tutorial || Game.Lives > 1)
         {
             Game.Lives--;
             TimeOut.PlayStart();
@@ -326,18 +316,14 @@ public class TimeOut : MonoBehaviour
     {
         // The Unloading flag makes Unload idempotent, and it also stops Update from touching the
         // sprites after they are destroyed.
-        bool flag = Unloading;
-        bool flag2 = flag;
-        if (!flag2)
+        if (!Unloading)
         {
             Unloading = true;
-            bool flag3 = sprTouchStart != null;
-            if (flag3)
+            if (sprTouchStart != null)
             {
                 sprTouchStart.destroy();
             }
-            bool flag4 = sprPlatform != null;
-            if (flag4)
+            if (sprPlatform != null)
             {
                 sprPlatform.destroy();
             }
