@@ -211,13 +211,12 @@ public class Customize: MonoBehaviour {
 		isBusy = false;
 	}
 	// CUSTOM BUTTON HANDLER
-	virtual public void DownHandler(UIButton objUIButton) {
+	virtual public void DownHandler(UIButton target) {
 		// THE BUTTON GROWS FROM 1 TO 1.3 OVER 0.1 SECONDS. AUTOREVERSE THEN SHRINKS IT BACK,
 		// GIVING A SHORT PULSE.
-		ani = objUIButton.scaleFromTo(0.1f, new Vector3(1, 1, 1), new Vector3(1.3f, 1.3f, 1), Easing.Linear.easeInOut);
+		ani = target.scaleFromTo(0.1f, new Vector3(1, 1, 1), new Vector3(1.3f, 1.3f, 1), Easing.Linear.easeInOut);
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
-		UIButton target = objUIButton;
 		if (target == btnPrev) {
 			// PAGING WRAPS AROUND: PREV ON PAGE 0 GOES TO MAXSLIDEINDEX, AND NEXT ON THE LAST PAGE
 			// RETURNS TO 0.
