@@ -93,8 +93,8 @@ public class Checkpoint1 : MonoBehaviour {
 			NextState = false;
 		}
 
-		inState = (Game.State == States.Tutorial) ? true : false;
-		inSubState = (inState && Game.TutorialState == TutorialStates.Checkpoint1) ? true : false;
+		inState = Game.State == States.Tutorial;
+		inSubState = inState && Game.TutorialState == TutorialStates.Checkpoint1;
 
 		// Visibility is recalculated every frame from the global state, so this screen shows only
 		// while the game is in Tutorial and on the Checkpoint1 step.
@@ -109,15 +109,15 @@ public class Checkpoint1 : MonoBehaviour {
 		isBusy = true;
 
 		//Background
-		sprNoticeBG = ((UISpriteManager)backgroundUI).addSprite(
+		sprNoticeBG = backgroundUI.addSprite(
 			"NoticeBG.jpg",
-			(int)0, (int)0, 2);
+			0, 0, 2);
 		sprNoticeBG.setSize(
-			(float)UI.GetScreenWidth(),
-			(float)UI.GetScreenHeight());
+			UI.GetScreenWidth(),
+			UI.GetScreenHeight());
 		
 		//Info
-		sprInfo = ((UISpriteManager)foregroundUI).addSprite(
+		sprInfo = foregroundUI.addSprite(
 			"Tutorial06.png",
 			0, 0, 1);
 		
@@ -127,7 +127,7 @@ public class Checkpoint1 : MonoBehaviour {
 		sprInfo.position = new Vector3(
 			UIRelative.xPercentFrom(UIxAnchor.Center, 0.5f),
 			-UIRelative.yPercentFrom(UIyAnchor.Center, 0.5f),
-			(float)1);
+			1f);
 		
 		// The picture starts hidden, and Update reveals it only when this step is active.
 		sprInfo.hidden = true;
@@ -135,13 +135,13 @@ public class Checkpoint1 : MonoBehaviour {
 		//Button OK
 		btnClose = UIButton.create(
 			foregroundUI, "btn_OK_N.png", "btn_OK_N.png",
-			(int)0, (int)0, 1);
+			0, 0, 1);
 		
 		btnClose.centerize();
 		btnClose.position = new Vector3(
 			UIRelative.xPercentFrom(UIxAnchor.Center, 0.5f),
 			-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.1f),
-			(float)1);
+			1f);
 		
 		btnClose.onTouchDown += new Action<UIButton>(this.DownHandler);
 		btnClose.hidden = true;
@@ -154,9 +154,7 @@ public class Checkpoint1 : MonoBehaviour {
 	{		
 		Sound.Manager.Play("ButtonSelect");
 
-		UIButton sender = objUIButton;
-
-		if(sender == btnClose)
+		if(objUIButton == btnClose)
 		{
 			NextState = true;
 		}

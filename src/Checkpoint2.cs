@@ -100,8 +100,8 @@ public class Checkpoint2 : MonoBehaviour {
 			NextState = false;
 		}
 		
-		inState = (Game.State == States.Tutorial) ? true : false;
-		inSubState = (inState && Game.TutorialState == TutorialStates.Checkpoint2) ? true : false;
+		inState = Game.State == States.Tutorial;
+		inSubState = inState && Game.TutorialState == TutorialStates.Checkpoint2;
 		
 		// Shown only while in Tutorial on the Checkpoint2 step, and re-evaluated every frame.
 		sprNoticeBG.hidden = !inSubState;
@@ -115,15 +115,15 @@ public class Checkpoint2 : MonoBehaviour {
 		isBusy = true;
 		
 		//Background
-		sprNoticeBG = ((UISpriteManager)backgroundUI).addSprite(
+		sprNoticeBG = backgroundUI.addSprite(
 			"NoticeBG.jpg",
-			(int)0, (int)0, 2);
+			0, 0, 2);
 		sprNoticeBG.setSize(
-			(float)UI.GetScreenWidth(),
-			(float)UI.GetScreenHeight());
+			UI.GetScreenWidth(),
+			UI.GetScreenHeight());
 		
 		//Info
-		sprInfo = ((UISpriteManager)foregroundUI).addSprite(
+		sprInfo = foregroundUI.addSprite(
 			"Tutorial08.png",
 			0, 0, 1);
 		
@@ -132,21 +132,21 @@ public class Checkpoint2 : MonoBehaviour {
 		sprInfo.position = new Vector3(
 			UIRelative.xPercentFrom(UIxAnchor.Center, 0.5f),
 			-UIRelative.yPercentFrom(UIyAnchor.Center, 0.5f),
-			(float)1);
+			1f);
 		
 		sprInfo.hidden = true;
 		
 		//Button OK
 		btnClose = UIButton.create(
 			foregroundUI, "btn_OK_N.png", "btn_OK_N.png",
-			(int)0, (int)0, 1);
+			0, 0, 1);
 		
 		btnClose.centerize();
 		// The OK button sits horizontally centred, 10% of the screen height up from the bottom.
 		btnClose.position = new Vector3(
 			UIRelative.xPercentFrom(UIxAnchor.Center, 0.5f),
 			-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.1f),
-			(float)1);
+			1f);
 		
 		btnClose.onTouchDown += new Action<UIButton>(this.DownHandler);
 		btnClose.hidden = true;
@@ -159,9 +159,7 @@ public class Checkpoint2 : MonoBehaviour {
 	{		
 		Sound.Manager.Play("ButtonSelect");
 		
-		UIButton sender = objUIButton;
-		
-		if(sender == btnClose)
+		if(objUIButton == btnClose)
 		{
 			NextState = true;
 		}

@@ -90,8 +90,8 @@ public class Controls : MonoBehaviour {
 			NextState = false;
 		}
 
-		inState = (Game.State == States.Tutorial) ? true : false;
-		inSubState = (inState && Game.TutorialState == TutorialStates.Controls) ? true : false;
+		inState = Game.State == States.Tutorial;
+		inSubState = inState && Game.TutorialState == TutorialStates.Controls;
 		
 		// Visible only while in Tutorial on the Controls step. This is recomputed every frame.
 		sprNoticeBG.hidden = !inSubState;
@@ -105,16 +105,16 @@ public class Controls : MonoBehaviour {
 		isBusy = true;
 
 		//Background
-		sprNoticeBG = ((UISpriteManager)backgroundUI).addSprite(
+		sprNoticeBG = backgroundUI.addSprite(
 			"NoticeBG.jpg",
-			(int)0, (int)0, 2);
+			0, 0, 2);
 		// The background is stretched to the full screen size so it dims the whole display.
 		sprNoticeBG.setSize(
-			(float)UI.GetScreenWidth(),
-			(float)UI.GetScreenHeight());
+			UI.GetScreenWidth(),
+			UI.GetScreenHeight());
 
 		//Info
-		sprInfo = ((UISpriteManager)foregroundUI).addSprite(
+		sprInfo = foregroundUI.addSprite(
 			"Tutorial01.png",
 			0, 0, 1);
 
@@ -122,20 +122,20 @@ public class Controls : MonoBehaviour {
 		sprInfo.position = new Vector3(
 			UIRelative.xPercentFrom(UIxAnchor.Center, 0.5f),
 			-UIRelative.yPercentFrom(UIyAnchor.Center, 0.5f),
-			(float)1);
+			1f);
 
 		sprInfo.hidden = true;
 
 		//Button OK
 		btnClose = UIButton.create(
 			foregroundUI, "btn_OK_N.png", "btn_OK_N.png",
-			(int)0, (int)0, 1);
+			0, 0, 1);
 		
 		btnClose.centerize();
 		btnClose.position = new Vector3(
 			UIRelative.xPercentFrom(UIxAnchor.Center, 0.5f),
 			-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.1f),
-			(float)1);
+			1f);
 
 		btnClose.onTouchDown += new Action<UIButton>(this.DownHandler);
 		btnClose.hidden = true;
@@ -153,9 +153,7 @@ public class Controls : MonoBehaviour {
 
 		Sound.Manager.Play("ButtonSelect");
 
-		UIButton sender = objUIButton;
-
-		if(sender == btnClose)
+		if(objUIButton == btnClose)
 		{
 			// Unlike the tutorial step, the play state and the body settings change immediately in
 			// the handler.
