@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -35,24 +34,24 @@ public class TutorialEnd : MonoBehaviour
 	{
 		// Reuses a shared background toolkit when one is already tagged in the scene, so screens
 		// do not each load their own copy of the texture.
-		GameObject gameObject = GameObject.FindWithTag("UIBackgrounds");
-		if (gameObject == null)
+		GameObject backgroundRoot = GameObject.FindWithTag("UIBackgrounds");
+		if (backgroundRoot == null)
 		{
-			gameObject = (GameObject)Instantiate(background, Vector3.zero, Quaternion.identity);
-			gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UIToolkit)gameObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
+			backgroundRoot = (GameObject)Instantiate(background, Vector3.zero, Quaternion.identity);
+			backgroundRoot.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)backgroundRoot.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		backgroundUI = (UIToolkit)gameObject.GetComponent(typeof(UIToolkit));
-		background = gameObject;
-		GameObject gameObject2 = GameObject.FindWithTag("UITutorial");
-		if (gameObject2 == null)
+		backgroundUI = (UIToolkit)backgroundRoot.GetComponent(typeof(UIToolkit));
+		background = backgroundRoot;
+		GameObject foregroundRoot = GameObject.FindWithTag("UITutorial");
+		if (foregroundRoot == null)
 		{
-			gameObject2 = (GameObject)Instantiate(foreground, Vector3.zero, Quaternion.identity);
-			gameObject2.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UIToolkit)gameObject2.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
+			foregroundRoot = (GameObject)Instantiate(foreground, Vector3.zero, Quaternion.identity);
+			foregroundRoot.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)foregroundRoot.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		foregroundUI = (UIToolkit)gameObject2.GetComponent(typeof(UIToolkit));
-		foreground = gameObject2;
+		foregroundUI = (UIToolkit)foregroundRoot.GetComponent(typeof(UIToolkit));
+		foreground = foregroundRoot;
 		// Unlike the upgrade screen, sprites are built once at start and then only hidden or
 		// shown, so Initialize must run after both toolkits are resolved.
 		Initialize();
@@ -62,12 +61,12 @@ public class TutorialEnd : MonoBehaviour
 	{
 		if (backgroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Background UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (foregroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Foreground UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Foreground UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		// Visibility is recomputed every frame from global game state, so this screen needs no
@@ -104,8 +103,7 @@ public class TutorialEnd : MonoBehaviour
 		ani = objUIButton.scaleFromTo(0.1f, new Vector3(1f, 1f, 1f), new Vector3(1.3f, 1.3f, 1f), Easing.Linear.easeInOut);
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
-		UIButton uIButton = objUIButton;
-		if (uIButton == btnClose)
+		if (objUIButton == btnClose)
 		{
 			// Movement is stopped before the level load so no input reaches the maze while it
 			// changes.
