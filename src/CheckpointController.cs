@@ -22,7 +22,7 @@ public class CheckpointController : MonoBehaviour
 	{
 		if (textureFG != null)
 			texturePos = new Rect(Screen.width/2, Screen.height/2, 0, 0);
-		((Transform)transform.parent).animation.Play();
+		transform.parent.animation.Play();
 		// Checkpoints at or behind the saved index start as already taken.
 		if (Game.CPIndex >= index)
 			tagged = true;
@@ -30,7 +30,6 @@ public class CheckpointController : MonoBehaviour
 
 	public virtual void  Update ()
 	{
-		bool notEnabled = true;
 		//Disable the checkpoints that are not current;
 		//Make sure the checkpoint is active.
 		if(Game.CPIndex+1 == index && !tagged){
@@ -40,9 +39,8 @@ public class CheckpointController : MonoBehaviour
 			if (gameObject.renderer.enabled)
 				gameObject.renderer.enabled = false;
 		}
-		// notEnabled is always true, so in time trial every checkpoint except one exiting to End
-		// is hidden.
-		if (Game.State == States.TimeTrial && PlayStateOnExit != PlayStates.End && gameObject.renderer.enabled == notEnabled)
+		// In time trial every checkpoint except one exiting to End is hidden.
+		if (Game.State == States.TimeTrial && PlayStateOnExit != PlayStates.End && gameObject.renderer.enabled)
 			gameObject.renderer.enabled = false;
 
 		// If CPIndex drops back below this index, the checkpoint can be taken again.
