@@ -90,10 +90,9 @@ public class BallController : MonoBehaviour
 			if (mazePos != null){
 				// The maze is turned back to the angles stored at the checkpoint before the ball
 				// is placed.
-				var mazeRotation = Game.CPRotation;
-				var maze = mazePos.rotation;
-				maze.eulerAngles = mazeRotation;
-				mazePos.rotation = maze;
+				var rotation = mazePos.rotation;
+				rotation.eulerAngles = Game.CPRotation;
+				mazePos.rotation = rotation;
 			}
 			transform.position = Game.CheckPoint.position;
 			// Each respawn request is handled once. Gravity is restored here, but isKinematic is
