@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -66,35 +65,35 @@ public class Instructions : MonoBehaviour
 	{
 		// Reuses a toolkit another screen already placed under the UI parent, so only one instance
 		// per tag exists; the prefab is cloned and its texture loaded only when none is found.
-		var gameObject = GameObject.FindWithTag("UIBackgrounds");
-		if (gameObject == null)
+		var backgroundNode = GameObject.FindWithTag("UIBackgrounds");
+		if (backgroundNode == null)
 		{
-			gameObject = ((GameObject)UnityEngine.Object.Instantiate(background, Vector3.zero, Quaternion.identity));
-			gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UISpriteManager)((UIToolkit)gameObject.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+			backgroundNode = ((GameObject)UnityEngine.Object.Instantiate(background, Vector3.zero, Quaternion.identity));
+			backgroundNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)backgroundNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		backgroundUI = ((UIToolkit)gameObject.GetComponent(typeof(UIToolkit)));
+		backgroundUI = ((UIToolkit)backgroundNode.GetComponent(typeof(UIToolkit)));
 		// The field now holds the live instance rather than the prefab, so later code works on the
 		// shared object.
-		background = gameObject;
-		var gameObject2 = GameObject.FindWithTag("UIInstructions");
-		if (gameObject2 == null)
+		background = backgroundNode;
+		var foregroundNode = GameObject.FindWithTag("UIInstructions");
+		if (foregroundNode == null)
 		{
-			gameObject2 = ((GameObject)UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity));
-			gameObject2.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UISpriteManager)((UIToolkit)gameObject2.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+			foregroundNode = ((GameObject)UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity));
+			foregroundNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)foregroundNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		foregroundUI = ((UIToolkit)gameObject2.GetComponent(typeof(UIToolkit)));
-		foreground = gameObject2;
-		var gameObject3 = GameObject.FindWithTag("UIText");
-		if (gameObject3 == null)
+		foregroundUI = ((UIToolkit)foregroundNode.GetComponent(typeof(UIToolkit)));
+		foreground = foregroundNode;
+		var textNode = GameObject.FindWithTag("UIText");
+		if (textNode == null)
 		{
-			gameObject3 = ((GameObject)UnityEngine.Object.Instantiate(text, Vector3.zero, Quaternion.identity));
-			gameObject3.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UISpriteManager)((UIToolkit)gameObject3.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+			textNode = ((GameObject)UnityEngine.Object.Instantiate(text, Vector3.zero, Quaternion.identity));
+			textNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)textNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		textUI = ((UIToolkit)gameObject3.GetComponent(typeof(UIToolkit)));
-		text = gameObject3;
+		textUI = ((UIToolkit)textNode.GetComponent(typeof(UIToolkit)));
+		text = textNode;
 		// Runs right away, unlike Intro, so the sprites exist before Update touches them and
 		// Update needs no Initialized check.
 		Initialize();
@@ -104,49 +103,29 @@ public class Instructions : MonoBehaviour
 	{
 		if (backgroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Background UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (foregroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Foreground UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Foreground UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (textUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Text toolkit is not initialized on ", Game.State));
+			Debug.Log("Text toolkit is not initialized on " + Game.State);
 			return;
 		}
 		// Visibility is recomputed every frame from the game state, so no explicit show or hide
 		// calls are needed when the state changes.
 		inState = Game.State == States.Title;
-		var isInstructions2 = this;
-		bool condition;
-		if (inState)
-		{
-			condition = Game.TitleState == TitleStates.Instructions;
-		}
-		else
-		{
-			condition = false;
-		}
-		isInstructions2.inSubState = condition;
+		inSubState = inState && Game.TitleState == TitleStates.Instructions;
 		sprNoticeBG.hidden = !inSubState;
 		txtHeader.hidden = !inSubState;
 		// Outside the substate every slide is hidden; inside it only the one at slideIndex shows.
 		for (var i = 0; i < sprSlides.Length; i++)
 		{
-			var sprSlide = sprSlides[i];
-			bool condition2;
-			if (inSubState)
-			{
-				condition2 = slideIndex != i;
-			}
-			else
-			{
-				condition2 = true;
-			}
-			sprSlide.hidden = condition2;
+			sprSlides[i].hidden = !inSubState || slideIndex != i;
 		}
 		btnPrev.hidden = !inSubState;
 		btnClose.hidden = !inSubState;
@@ -163,7 +142,7 @@ public class Instructions : MonoBehaviour
 		sprSlides = new UISprite[6];
 		for (var j = 0; j < sprSlides.Length; j++)
 		{
-			sprSlides[j] = foregroundUI.addSprite(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Instructions0", j + 1), ".png"), 0, 0, 1);
+			sprSlides[j] = foregroundUI.addSprite("Instructions0" + (j + 1) + ".png", 0, 0, 1);
 			sprSlides[j].centerize();
 			sprSlides[j].positionFromTopLeft(0.48f, 0.5f);
 			sprSlides[j].hidden = true;
@@ -198,10 +177,9 @@ public class Instructions : MonoBehaviour
 		ani = objUIButton.scaleFromTo(0.1f, new Vector3(1f, 1f, 1f), new Vector3(1.3f, 1.3f, 1f), Easing.Linear.easeInOut);
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
-		var expr = objUIButton;
-		if (expr != null)
+		if (objUIButton != null)
 		{
-			if (RuntimeServices.EqualityOperator(expr, btnPrev))
+			if (objUIButton == btnPrev)
 			{
 				// Prev from the first slide wraps to the last, e.g. 0 becomes 5.
 				slideIndex--;
@@ -212,7 +190,7 @@ public class Instructions : MonoBehaviour
 			}
 			else
 			{
-				if (RuntimeServices.EqualityOperator(expr, btnClose))
+				if (objUIButton == btnClose)
 				{
 					// Close leaves via a fade to the Help substate; slideIndex is kept, so
 					// reopening resumes on the same slide.
@@ -220,7 +198,7 @@ public class Instructions : MonoBehaviour
 				}
 				else
 				{
-					if (RuntimeServices.EqualityOperator(expr, btnNext))
+					if (objUIButton == btnNext)
 					{
 						slideIndex++;
 						// Next past the last slide wraps to 0.
@@ -247,32 +225,32 @@ public class Instructions : MonoBehaviour
 			return;
 		}
 		Unloading = true;
-		if (!RuntimeServices.EqualityOperator(sprNoticeBG, null))
+		if (sprNoticeBG != null)
 		{
 			sprNoticeBG.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(txtHeader, null))
+		if (txtHeader != null)
 		{
 			// Text instances are removed by destroying their client object rather than through a
 			// destroy method.
 			UnityEngine.Object.Destroy(txtHeader.client);
 		}
-		if (!RuntimeServices.EqualityOperator(sprSlides, null))
+		if (sprSlides != null)
 		{
 			for (var i = 0; i < sprSlides.Length; i++)
 			{
 				sprSlides[i].destroy();
 			}
 		}
-		if (!RuntimeServices.EqualityOperator(btnPrev, null))
+		if (btnPrev != null)
 		{
 			btnPrev.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(btnClose, null))
+		if (btnClose != null)
 		{
 			btnClose.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(btnNext, null))
+		if (btnNext != null)
 		{
 			btnNext.destroy();
 		}
