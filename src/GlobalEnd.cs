@@ -49,7 +49,7 @@ public class GlobalEnd : MonoBehaviour
 		if (objUIBackgroundsNode == null){
 		    objUIBackgroundsNode = (GameObject) Instantiate (background, Vector3.zero, Quaternion.identity);
 		    objUIBackgroundsNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUIBackgroundsNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUIBackgroundsNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		// The public field is repointed at the node actually in use, which may be a shared one
 		// rather than the assigned prefab.
@@ -60,7 +60,7 @@ public class GlobalEnd : MonoBehaviour
 		if (objUICommonNode == null){
 		    objUICommonNode = (GameObject) Instantiate (foreground, Vector3.zero, Quaternion.identity);
 		    objUICommonNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		foregroundUI = (UIToolkit) objUICommonNode.GetComponent(typeof(UIToolkit));
 		foreground = objUICommonNode;
@@ -69,7 +69,7 @@ public class GlobalEnd : MonoBehaviour
 		if (objUITextNode == null){
 		    objUITextNode = (GameObject) Instantiate (text, Vector3.zero, Quaternion.identity);
 		    objUITextNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUITextNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUITextNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		textUI = (UIToolkit) objUITextNode.GetComponent(typeof(UIToolkit));
 		text = objUITextNode;
@@ -186,8 +186,7 @@ public class GlobalEnd : MonoBehaviour
 
 		Debug.Log("Down Handler");
 
-		UIButton btn = objUIButton;
-		if (btn==btnMainMenu){
+		if (objUIButton==btnMainMenu){
 			// Without network, with no offers or with ads off, the screen goes straight to the
 			// menu. Otherwise the featured app is shown first, and closing it leads to the menu.
 			if (Application.internetReachability == NetworkReachability.NotReachable || Muneris.Manager.GetOfferCount() == 0 || !PluginsController.adsEnabled()){

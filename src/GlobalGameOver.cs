@@ -45,7 +45,7 @@ public class GlobalGameOver : MonoBehaviour
 		if (objUIBackgroundsNode == null){
 		    objUIBackgroundsNode = (GameObject) Instantiate (background, Vector3.zero, Quaternion.identity);
 		    objUIBackgroundsNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUIBackgroundsNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUIBackgroundsNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		backgroundUI = (UIToolkit) objUIBackgroundsNode.GetComponent(typeof(UIToolkit));
 		background = objUIBackgroundsNode;
@@ -54,7 +54,7 @@ public class GlobalGameOver : MonoBehaviour
 		if (objUICommonNode == null){
 		    objUICommonNode = (GameObject) Instantiate (foreground, Vector3.zero, Quaternion.identity);
 		    objUICommonNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		foregroundUI = (UIToolkit) objUICommonNode.GetComponent(typeof(UIToolkit));
 		foreground = objUICommonNode;
@@ -63,7 +63,7 @@ public class GlobalGameOver : MonoBehaviour
 		if (objUITextNode == null){
 		    objUITextNode = (GameObject) Instantiate (text, Vector3.zero, Quaternion.identity);
 		    objUITextNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUITextNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUITextNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		textUI = (UIToolkit) objUITextNode.GetComponent(typeof(UIToolkit));
 		text = objUITextNode;
@@ -167,15 +167,14 @@ public class GlobalGameOver : MonoBehaviour
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
 
-		UIButton btn = objUIButton;
-		if (btn==btnRestart){
+		if (objUIButton==btnRestart){
 			// The level is reloaded with the saved restart world first, and then the checkpoint is
 			// reset to the stored restart point with one life.
 			Game.Manager.ReloadLevel(Application.loadedLevel, (States)Game.RestartWorld, PlayStates.Intro);
 			Game.CPIndex = Game.RestartIndex;
 			Game.CPRotation = Game.RestartRotation;
 			Game.Lives = 1;
-		}else if (btn==btnMainMenu){
+		}else if (objUIButton==btnMainMenu){
 			// Time scale is restored before leaving, in case the game over froze or slowed time.
 			Time.timeScale = 1;
 			Game.CanMove = false;

@@ -42,7 +42,7 @@ public class Help : MonoBehaviour
 		if (objUICommonNode == null){
 		    objUICommonNode = (GameObject) Instantiate (foreground, Vector3.zero, Quaternion.identity);
 		    objUICommonNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		foregroundUI = (UIToolkit) objUICommonNode.GetComponent(typeof(UIToolkit));
 		foreground = objUICommonNode;
@@ -133,17 +133,16 @@ public class Help : MonoBehaviour
 		ani.autoreverse = true;
 		Sound.Manager.Play("ButtonSelect");
 
-		UIButton btn = objUIButton;
-		if (btn==btnInstructions){
+		if (objUIButton==btnInstructions){
 			Game.Manager.FadeToState(TitleStates.Instructions);
-		}else if (btn==btnTutorial){
+		}else if (objUIButton==btnTutorial){
 			// The tutorial starts from checkpoint zero with zero rotation so it never inherits a
 			// run's checkpoint.
 			Game.Manager.LoadLevel(2, States.Tutorial, PlayStates.Start);
 			Game.TutorialState = TutorialStates.Controls;
 			Game.CPIndex = 0;
 			Game.CPRotation = Vector3.zero;
-		}else if (btn==btnBack){
+		}else if (objUIButton==btnBack){
 			GoBack();
 		}
 	}
