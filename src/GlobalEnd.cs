@@ -91,17 +91,9 @@ public class GlobalEnd : MonoBehaviour
 			return;
 		}
 
-		if (Game.State == States.TimeTrial){
-			inState = true;
-		}else{
-			inState = false;
-		}
+		inState = Game.State == States.TimeTrial;
 
-		if (inState && Game.PlayState == PlayStates.End){
-			inSubState = true;
-		}else{
-			inSubState = false;
-		}
+		inSubState = inState && Game.PlayState == PlayStates.End;
 
 		// The UI is built on the first frame in TimeTrial and kept until unload. In other states
 		// it stays unbuilt, and nothing below runs.

@@ -83,17 +83,9 @@ public class GlobalGameOver : MonoBehaviour
 
 		// inState is recomputed every frame from the global state, so visibility follows state
 		// changes without events.
-		if (Game.State == States.TimeTrial){
-			inState = true;
-		}else{
-			inState = false;
-		}
+		inState = Game.State == States.TimeTrial;
 
-		if (inState && Game.PlayState == PlayStates.GameOver){
-			inSubState = true;
-		}else{
-			inSubState = false;
-		}
+		inSubState = inState && Game.PlayState == PlayStates.GameOver;
 
 		if (!Initialized){
 			if (inState && (!isBusy)){

@@ -54,17 +54,9 @@ public class Help : MonoBehaviour
 			return;
 		}
 
-		if (Game.State == States.Title){
-			inState = true;
-		}else{
-			inState = false;
-		}
+		inState = Game.State == States.Title;
 
-		if (inState && Game.TitleState == TitleStates.Help){
-			inSubState = true;
-		}else{
-			inSubState = false;
-		}
+		inSubState = inState && Game.TitleState == TitleStates.Help;
 
 		// This screen builds only once Help is active, not on any title state.
 		if (!Initialized){
