@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
 
@@ -334,78 +333,78 @@ public class Options : UnityEngine.MonoBehaviour
 		
 		// Null checks let Unload run even when Initialize never did, for example if the scene is
 		// left before Options was opened.
-		if (!RuntimeServices.EqualityOperator(sprNoticeBG, null))
+		if (sprNoticeBG != null)
 		{
 			sprNoticeBG.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(optTiltWithJoyStick, null))
+		if (optTiltWithJoyStick != null)
 		{
 			optTiltWithJoyStick.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(optFullTilt, null))
+		if (optFullTilt != null)
 		{
 			optFullTilt.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(optJoystickOnly, null))
+		if (optJoystickOnly != null)
 		{
 			optJoystickOnly.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(optSmartTilt, null))
+		if (optSmartTilt != null)
 		{
 			optSmartTilt.destroy();
 		}
 		
-		if (!RuntimeServices.EqualityOperator(txtHeader, null))
+		if (txtHeader != null)
 		{
 			// Text instances are removed by destroying their client GameObject rather than through
 			// a destroy method.
-			Destroy((txtHeader as UIObject).client);
+			Destroy(txtHeader.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtControl, null))
+		if (txtControl != null)
 		{
-			Destroy((txtControl as UIObject).client);
+			Destroy(txtControl.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtControlSingle, null))
+		if (txtControlSingle != null)
 		{
-			Destroy((txtControlSingle as UIObject).client);
+			Destroy(txtControlSingle.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtControlTilt, null))
+		if (txtControlTilt != null)
 		{
-			Destroy((txtControlTilt as UIObject).client);
+			Destroy(txtControlTilt.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtControlDual, null))
+		if (txtControlDual != null)
 		{
-			Destroy((txtControlDual as UIObject).client);
+			Destroy(txtControlDual.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtControlSmart, null))
+		if (txtControlSmart != null)
 		{
-			Destroy((txtControlSmart as UIObject).client);
+			Destroy(txtControlSmart.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtSensitivity, null))
+		if (txtSensitivity != null)
 		{
-			Destroy((txtSensitivity as UIObject).client);
+			Destroy(txtSensitivity.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtSound, null))
+		if (txtSound != null)
 		{
-			Destroy((txtSound as UIObject).client);
+			Destroy(txtSound.client);
 		}
-		if (!RuntimeServices.EqualityOperator(txtSoundToggle, null))
+		if (txtSoundToggle != null)
 		{
-			Destroy((txtSoundToggle as UIObject).client);
+			Destroy(txtSoundToggle.client);
 		}
-		if (!RuntimeServices.EqualityOperator(sprSlider, null))
+		if (sprSlider != null)
 		{
 			sprSlider.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(optSound, null))
+		if (optSound != null)
 		{
 			optSound.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(btnInfo, null))
+		if (btnInfo != null)
 		{
 			btnInfo.destroy();
 		}
-		if (!RuntimeServices.EqualityOperator(btnBack, null))
+		if (btnBack != null)
 		{
 			btnBack.destroy();
 		}
