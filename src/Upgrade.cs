@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -69,52 +68,52 @@ public class Upgrade : MonoBehaviour
 
 	public virtual void Start()
 	{
-		GameObject gameObject = GameObject.FindWithTag("UIBackgrounds");
-		if (gameObject == null)
+		GameObject backgroundObject = GameObject.FindWithTag("UIBackgrounds");
+		if (backgroundObject == null)
 		{
-			gameObject = (GameObject)Instantiate(background, Vector3.zero, Quaternion.identity);
-			gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UIToolkit)gameObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
+			backgroundObject = (GameObject)Instantiate(background, Vector3.zero, Quaternion.identity);
+			backgroundObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)backgroundObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		backgroundUI = (UIToolkit)gameObject.GetComponent(typeof(UIToolkit));
-		background = gameObject;
+		backgroundUI = (UIToolkit)backgroundObject.GetComponent(typeof(UIToolkit));
+		background = backgroundObject;
 		// The foreground shares the common toolkit and the text uses its own toolkit; each is
 		// created only if no object with that tag already exists.
-		GameObject gameObject2 = GameObject.FindWithTag("UICommon");
-		if (gameObject2 == null)
+		GameObject foregroundObject = GameObject.FindWithTag("UICommon");
+		if (foregroundObject == null)
 		{
-			gameObject2 = (GameObject)Instantiate(foreground, Vector3.zero, Quaternion.identity);
-			gameObject2.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UIToolkit)gameObject2.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
+			foregroundObject = (GameObject)Instantiate(foreground, Vector3.zero, Quaternion.identity);
+			foregroundObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)foregroundObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		foregroundUI = (UIToolkit)gameObject2.GetComponent(typeof(UIToolkit));
-		foreground = gameObject2;
-		GameObject gameObject3 = GameObject.FindWithTag("UIText");
-		if (gameObject3 == null)
+		foregroundUI = (UIToolkit)foregroundObject.GetComponent(typeof(UIToolkit));
+		foreground = foregroundObject;
+		GameObject textObject = GameObject.FindWithTag("UIText");
+		if (textObject == null)
 		{
-			gameObject3 = (GameObject)Instantiate(text, Vector3.zero, Quaternion.identity);
-			gameObject3.transform.parent = GameObject.FindWithTag("UIParent").transform;
-			((UIToolkit)gameObject3.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
+			textObject = (GameObject)Instantiate(text, Vector3.zero, Quaternion.identity);
+			textObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
+			((UIToolkit)textObject.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
-		textUI = (UIToolkit)gameObject3.GetComponent(typeof(UIToolkit));
-		text = gameObject3;
+		textUI = (UIToolkit)textObject.GetComponent(typeof(UIToolkit));
+		text = textObject;
 	}
 
 	public virtual void Update()
 	{
 		if (backgroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Background UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Background UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (foregroundUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Foreground UI toolkit is not initialized on ", Game.State));
+			Debug.Log("Foreground UI toolkit is not initialized on " + Game.State);
 			return;
 		}
 		if (textUI == null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("Text toolkit is not initialized on ", Game.State));
+			Debug.Log("Text toolkit is not initialized on " + Game.State);
 			return;
 		}
 		inState = Game.State == States.Title;
@@ -171,7 +170,7 @@ public class Upgrade : MonoBehaviour
 				}
 				// Refreshed every frame, so a store or offer purchase that changes Epoints shows
 				// up without reopening the screen.
-				txtPoints.text = RuntimeServices.op_Addition(PlayerPref.GetInt("Epoints"), "   EPOINTS");
+				txtPoints.text = PlayerPref.GetInt("Epoints") + "   EPOINTS";
 			}
 			sprNoticeBG.hidden = !inSubState;
 			sprUpgradeBG.hidden = Game.UpgradeState != UpgradeStates.Select || !inSubState;
