@@ -29,16 +29,16 @@ public class TimeOut : MonoBehaviour
     {
         // A shared UICommon toolkit is reused when one exists. Otherwise one is created under
         // UIParent, and its texture is prepared before sprites are added.
-        GameObject gameObject = GameObject.FindWithTag("UICommon");
-        if (gameObject == null)
+        GameObject uiCommon = GameObject.FindWithTag("UICommon");
+        if (uiCommon == null)
         {
-            gameObject = UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity) as GameObject;
-            gameObject.transform.parent = GameObject.FindWithTag("UIParent").transform;
-            (gameObject.GetComponent<UIToolkit>() as UIToolkit).loadTextureAndPrepareForUse();
+            uiCommon = UnityEngine.Object.Instantiate(foreground, Vector3.zero, Quaternion.identity) as GameObject;
+            uiCommon.transform.parent = GameObject.FindWithTag("UIParent").transform;
+            uiCommon.GetComponent<UIToolkit>().loadTextureAndPrepareForUse();
         }
-        foregroundUI = (gameObject.GetComponent<UIToolkit>() as UIToolkit);
+        foregroundUI = uiCommon.GetComponent<UIToolkit>();
         // foreground now refers to the scene instance rather than the prefab.
-        foreground = gameObject;
+        foreground = uiCommon;
 		Animating = false;
 		ResetAnim = false;
     }
@@ -101,15 +101,15 @@ public class TimeOut : MonoBehaviour
         sprTouchStart.centerize();
         // The sprites start 20% past the screen edge, off screen, and slide to 50% in
         // LoadTouchStart.
-        sprTouchStart.position = new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.45f)), 1f);
+        sprTouchStart.position = new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.45f), 1f);
         sprTouchStart.hidden = true;
         sprPlatform = foregroundUI.addSprite("Platform.png", 0, 0, 3);
         sprPlatform.centerize();
-        sprPlatform.position = new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Left, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.45f)), 1f);
+        sprPlatform.position = new Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.45f), 1f);
         sprPlatform.hidden = true;
         sprTakeover = foregroundUI.addSprite("TouchStart.png", 0, 0, 2);
         sprTakeover.centerize();
-        sprTakeover.position = new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.45f)), 1f);
+        sprTakeover.position = new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.45f), 1f);
         sprTakeover.hidden = true;
         LoadTouchStart();
         Initialized = true;
@@ -123,10 +123,9 @@ public class TimeOut : MonoBehaviour
             // ResetAnim is cleared before the guard could fail on the next frame, so a queued
             // replay runs at most once per PlayStart.
             ResetAnim = false;
-            GameObject gameObject = base.gameObject;
             Hashtable hashtable = new Hashtable();
             hashtable.Add("from", sprTouchStart.position);
-            hashtable.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, 0.5f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f)), 2f));
+            hashtable.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.5f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f), 2f));
             // Animating is raised when the touch tween starts and cleared when the platform tween
             // completes. Both tweens run 0.3 seconds, so the flag spans the whole slide-in and
             // blocks ExitTouchStart during it.
@@ -137,17 +136,16 @@ public class TimeOut : MonoBehaviour
             hashtable.Add("easetype", "spring");
             hashtable.Add("delay", 0);
             iTween.ValueTo(gameObject, hashtable);
-            GameObject gameObject2 = base.gameObject;
             Hashtable hashtable2 = new Hashtable();
             hashtable2.Add("from", sprPlatform.position);
-            hashtable2.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Left, 0.5f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f)), 3f));
+            hashtable2.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.5f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f), 3f));
             hashtable2.Add("oncomplete", "cbAnimState");
             hashtable2.Add("oncompleteparams", false);
             hashtable2.Add("onupdate", "cbPlatform");
             hashtable2.Add("time", 0.3f);
             hashtable2.Add("easetype", "spring");
             hashtable2.Add("delay", 0);
-            iTween.ValueTo(gameObject2, hashtable2);
+            iTween.ValueTo(gameObject, hashtable2);
         }
     }
 
@@ -156,13 +154,12 @@ public class TimeOut : MonoBehaviour
         if (!Animating)
         {
             Game.Zoom = 3;
-            GameObject gameObject = base.gameObject;
             Hashtable hashtable = new Hashtable();
             // The touch sprite's tween raises Animating on start, and the platform tween's
             // completion calls CheckLives. Until a life is spent or the game ends, Update's
             // repeated touch calls are ignored here.
             hashtable.Add("from", sprTouchStart.position);
-            hashtable.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f)), 2f));
+            hashtable.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f), 2f));
             hashtable.Add("onstart", "cbAnimState");
             hashtable.Add("onstartparams", true);
             hashtable.Add("onupdate", "cbTouch");
@@ -170,16 +167,15 @@ public class TimeOut : MonoBehaviour
             hashtable.Add("easetype", "spring");
             hashtable.Add("delay", 0);
             iTween.ValueTo(gameObject, hashtable);
-            GameObject gameObject2 = base.gameObject;
             Hashtable hashtable2 = new Hashtable();
             hashtable2.Add("from", sprPlatform.position);
-            hashtable2.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Left, -0.25f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f)), 3f));
+            hashtable2.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, -0.25f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f), 3f));
             hashtable2.Add("oncomplete", "CheckLives");
             hashtable2.Add("onupdate", "cbPlatform");
             hashtable2.Add("time", 0.3f);
             hashtable2.Add("easetype", "spring");
             hashtable2.Add("delay", 0);
-            iTween.ValueTo(gameObject2, hashtable2);
+            iTween.ValueTo(gameObject, hashtable2);
             // This is the same condition CheckLives uses, tested 0.3 seconds earlier, so
             // IsRespawning is set only when CheckLives will resume play. For example, with Lives
             // == 2 it resumes, and with Lives == 1 it ends the game.
@@ -192,25 +188,23 @@ public class TimeOut : MonoBehaviour
 		if(!Animating)
 		{
 			Animating = true;
-			GameObject gameObject = base.gameObject;
             Hashtable hashtable = new Hashtable();
-            hashtable.Add("from", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f)), 1f));
-            hashtable.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, 0.5f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f)), 2f));
+            hashtable.Add("from", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f), 1f));
+            hashtable.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, 0.5f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f), 2f));
             hashtable.Add("onupdate", "cbTakeover");
             hashtable.Add("time", 0.3f);
             hashtable.Add("easetype", "spring");
             hashtable.Add("delay", 0);
             iTween.ValueTo(gameObject, hashtable);
-            GameObject gameObject2 = base.gameObject;
             Hashtable hashtable2 = new Hashtable();
-            hashtable2.Add("from", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Left, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f)), 1f));
-            hashtable2.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Left, 0.5f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f)), 3f));
+            hashtable2.Add("from", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f), 1f));
+            hashtable2.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, 0.5f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f), 3f));
             hashtable2.Add("oncomplete", "cbAnimTakingOverState");
             hashtable2.Add("onupdate", "cbPlatform");
             hashtable2.Add("time", 0.3f);
             hashtable2.Add("easetype", "spring");
             hashtable2.Add("delay", 0);
-            iTween.ValueTo(gameObject2, hashtable2);
+            iTween.ValueTo(gameObject, hashtable2);
 		}
 	}
 
@@ -221,25 +215,23 @@ public class TimeOut : MonoBehaviour
     public virtual void ExitTakeover()
     {
         Game.Zoom = 3;
-        GameObject gameObject = base.gameObject;
         Hashtable hashtable = new Hashtable();
         hashtable.Add("from", sprTakeover.position);
-        hashtable.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f)), 2f));
+        hashtable.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Right, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Top, 0.38f), 2f));
         hashtable.Add("onupdate", "cbTakeover");
         hashtable.Add("time", 0.3f);
         hashtable.Add("easetype", "spring");
         hashtable.Add("delay", 0);
         iTween.ValueTo(gameObject, hashtable);
-        GameObject gameObject2 = base.gameObject;
         Hashtable hashtable2 = new Hashtable();
         hashtable2.Add("from", sprPlatform.position);
-        hashtable2.Add("to", new Vector3((float)UIRelative.xPercentFrom(UIxAnchor.Left, -0.2f), (float)(-UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f)), 3f));
+        hashtable2.Add("to", new Vector3(UIRelative.xPercentFrom(UIxAnchor.Left, -0.2f), -UIRelative.yPercentFrom(UIyAnchor.Bottom, 0.38f), 3f));
         hashtable2.Add("oncomplete", "PlayStart");
         hashtable2.Add("onupdate", "cbPlatform");
         hashtable2.Add("time", 0.3f);
         hashtable2.Add("easetype", "spring");
         hashtable2.Add("delay", 0);
-        iTween.ValueTo(gameObject2, hashtable2);
+        iTween.ValueTo(gameObject, hashtable2);
 		// Clearing this at once stops the held touch from re-entering ExitTakeover on the next
 		// frames while its tweens run.
 		isTakingover = false;
