@@ -39,7 +39,7 @@ public class PostIntro : MonoBehaviour
 		if (objUINode == null){
 		    objUINode = (GameObject) Instantiate (background, Vector3.zero, Quaternion.identity);
 		    objUINode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUINode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUINode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		backgroundUI = (UIToolkit) objUINode.GetComponent(typeof(UIToolkit));
 		background = objUINode;
@@ -48,7 +48,7 @@ public class PostIntro : MonoBehaviour
 		if (objUINode == null){
 		    objUINode = (GameObject) Instantiate (foreground, Vector3.zero, Quaternion.identity);
 		    objUINode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUINode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUINode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		foregroundUI = (UIToolkit) objUINode.GetComponent(typeof(UIToolkit));
 		foreground = objUINode;
@@ -57,7 +57,7 @@ public class PostIntro : MonoBehaviour
 		if (objUINode == null){
 		    objUINode = (GameObject) Instantiate (text, Vector3.zero, Quaternion.identity);
 		    objUINode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUINode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUINode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		textUI = (UIToolkit) objUINode.GetComponent(typeof(UIToolkit));
 		text = objUINode;

@@ -37,7 +37,7 @@ public class Title : MonoBehaviour
 		if (objUICommonNode == null){
 		    objUICommonNode = (GameObject) Instantiate (foreground, Vector3.zero, Quaternion.identity);
 		    objUICommonNode.transform.parent = GameObject.FindWithTag("UIParent").transform;
-		    ((UISpriteManager)((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit)))).loadTextureAndPrepareForUse();
+		    ((UIToolkit)objUICommonNode.GetComponent(typeof(UIToolkit))).loadTextureAndPrepareForUse();
 		}
 		foregroundUI = (UIToolkit) objUICommonNode.GetComponent(typeof(UIToolkit));
 		foreground = objUICommonNode;
