@@ -744,7 +744,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0.5f;
 			parameters["time"] = 0.5f;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "SwitchState";
 			parameters["oncompleteparams"] = newState;
 			iTween.ValueTo(base.gameObject, parameters);
@@ -766,7 +766,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0;
 			parameters["time"] = 0.5f;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "FadeState";
 			parameters["oncompleteparams"] = false;
 			iTween.ValueTo(base.gameObject, parameters);
@@ -783,7 +783,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0.5f;
 			parameters["time"] = 0.5f;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "SwitchState";
 			parameters["oncompleteparams"] = newState;
 			iTween.ValueTo(base.gameObject, parameters);
@@ -800,7 +800,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0;
 			parameters["time"] = 0.5f;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "FadeState";
 			parameters["oncompleteparams"] = false;
 			iTween.ValueTo(base.gameObject, parameters);
@@ -817,7 +817,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0.5f;
 			parameters["time"] = 0.5f;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "SwitchState";
 			parameters["oncompleteparams"] = newState;
 			iTween.ValueTo(base.gameObject, parameters);
@@ -834,7 +834,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0;
 			parameters["time"] = 0.5f;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "FadeState";
 			parameters["oncompleteparams"] = false;
 			iTween.ValueTo(base.gameObject, parameters);
@@ -924,7 +924,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0.5f;
 			parameters["time"] = 1;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "NowLoading";
 			iTween.ValueTo(base.gameObject, parameters);
 		}
@@ -947,7 +947,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0.5f;
 			parameters["time"] = 1;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "NowLoading";
 			iTween.ValueTo(base.gameObject, parameters);
 		}
@@ -966,7 +966,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0.5f;
 			parameters["time"] = 1;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "NowLoading";
 			iTween.ValueTo(base.gameObject, parameters);
 		}
@@ -984,7 +984,7 @@ public class Game : MonoBehaviour
 		parameters["to"] = 0;
 		parameters["time"] = 1;
 		parameters["onupdate"] = "FadeUpdate";
-		parameters["onupdatparams"] = "float";
+		parameters["onupdateparams"] = "float";
 		parameters["oncomplete"] = "FadeState";
 		parameters["oncompleteparams"] = false;
 		iTween.ValueTo(base.gameObject, parameters);
@@ -1029,7 +1029,7 @@ public class Game : MonoBehaviour
 		parameters["to"] = 0.5f;
 		parameters["time"] = 1;
 		parameters["onupdate"] = "FadeUpdate";
-		parameters["onupdatparams"] = "float";
+		parameters["onupdateparams"] = "float";
 		parameters["oncomplete"] = "EndLoading";
 		iTween.ValueTo(base.gameObject, parameters);
 	}
@@ -1050,7 +1050,7 @@ public class Game : MonoBehaviour
 			parameters["to"] = 0;
 			parameters["time"] = 1;
 			parameters["onupdate"] = "FadeUpdate";
-			parameters["onupdatparams"] = "float";
+			parameters["onupdateparams"] = "float";
 			parameters["oncomplete"] = "FadeState";
 			parameters["oncompleteparams"] = false;
 			iTween.ValueTo(base.gameObject, parameters);
